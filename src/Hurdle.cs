@@ -625,7 +625,7 @@ public class Hurdle : Animatable
 		if (coin != null) {
 			Vector3 p = gameObject.transform.position;
 			
-			ShapeSpawner.SpawnShape (coin, p.x, p.y, (float)resource.imageSizeX, ShapeSpawner.Pattern.BottomToTop);
+			ShapeSpawner.SpawnShape (coin, p.x, p.y, resource.imageSizeX, ShapeSpawner.Pattern.BottomToTop);
 			ChangeToCoinShapeFX (resource.imageSizeX, p);
 			CCSys.Unspawn (gameObject);
 		}
@@ -640,7 +640,7 @@ public class Hurdle : Animatable
 			
             Vector3 p = gameObject.transform.position;
 			
-			ShapeSpawner.SpawnShape (coin, p.x, p.y, (float)resource.imageSizeX, ShapeSpawner.Pattern.BottomToTop);
+			ShapeSpawner.SpawnShape (coin, p.x, p.y, resource.imageSizeX, ShapeSpawner.Pattern.BottomToTop);
 			ChangeToCoinShapeFX (resource.imageSizeX, p);
 			CCSys.Unspawn (gameObject);
 		}

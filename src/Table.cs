@@ -275,9 +275,9 @@ public class SysTable
 
 		public static RANDOMBOOSTER GetRandom()
 		{
-			// The int overload of Random.Range excludes its upper bound. With Count 5, ids 1 to 4
-			// can be returned, and ids are assumed to run from 1 without gaps.
-			int _id = UnityEngine.Random.Range(1, SysTable.DATA<SysTable.RANDOMBOOSTER>.Count());
+			// The int overload of Random.Range excludes its upper bound, so Count + 1 lets every id
+			// from 1 to Count be returned; ids are assumed to run from 1 without gaps.
+			int _id = UnityEngine.Random.Range(1, SysTable.DATA<SysTable.RANDOMBOOSTER>.Count() + 1);
 			return Get<RANDOMBOOSTER>(_id);
 		}
 	}

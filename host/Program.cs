@@ -1,0 +1,126 @@
+// The host: plays the engine's part for the game. It builds the scene's root objects, steps
+// frames of 1/60 s and feeds input, reading one command a line from standard input.
+using System;
+using System.Globalization;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+	const float Frame = 1f / 60f;
+
+	static int Main(string[] args)
+	{
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		string scene = args.Length > 0 ? args[0] : "run";
+		if (scene != "run" && scene != "lobby")
+		{
+			Console.WriteLine("usage: host run|lobby [--character ID] [--partner ID] [--seed N]");
+			return 2;
+		}
+		for (int i = 1; i + 1 < args.Length; i += 2)
+		{
+			int value = int.Parse(args[i + 1]);
+			if (args[i] == "--seed")
+				UnityEngine.Random.seed = value;
+			else if (args[i] == "--character")
+				Account.Instance.SelectCharacter = value;
+		}
+
+		new GameObject("GameSystem").AddComponent<GameSystem>();
+		if (scene == "run")
+			new GameObject("InGameManager").AddComponent<InGameManager>();
+		else
+			new GameObject("OutGameManager").AddComponent<OutGameManager>();
+		Engine.Step(Frame);
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			string argument = words.Length > 1 ? words[1] : "";
+			switch (words[0])
+			{
+				case "wait":
+					Steps((int)Math.Round(float.Parse(argument) / Frame));
+					break;
+				case "frames":
+					Steps(int.Parse(argument));
+					break;
+				case "key":
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
+					Engine.Step(Frame);
+					break;
+				case "show":
+					Show(argument);
+					break;
+				case "status":
+					Status(scene);
+					break;
+				case "quit":
+					return 0;
+				default:
+					Console.WriteLine("unknown command: " + words[0]);
+					break;
+			}
+		}
+		return 0;
+	}
+
+	static void Steps(int count)
+	{
+		for (int i = 0; i < count; i++)
+			Engine.Step(Frame);
+	}
+
+	static void Status(string scene)
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.AppendFormat("time {0:0.00} s, frame {1}", Time.realtimeSinceStartup, Time.frameCount);
+		sb.AppendFormat(", tables {0}", SysTable.loaded ? "loaded" : "not loaded");
+		if (scene == "run")
+		{
+			if (InGameManager.Self != null)
+				sb.AppendFormat(", score {0}", InGameManager.Self.Score);
+			if (LevelViewer.Self != null)
+				sb.AppendFormat(", level speed {0:0.#}, scrolled {1:0.#}", LevelViewer.Self.Speed, LevelViewer.Self.viewerPosition);
+			if (Character.Self != null)
+				sb.AppendFormat(", runner {0} at {1}, distance {2:0.#}", Character.Self.Control, Character.Self.transform.position, Character.Self.Distance);
+		}
+		Console.WriteLine(sb.ToString());
+	}
+
+	/// <summary>Prints the object at the path and its subtree: active, position, label texts, sprite names.</summary>
+	static void Show(string path)
+	{
+		string[] parts = path.Trim('/').Split('/', 2);
+		GameObject root = GameObject.Find(parts[0]);
+		Transform target = root == null ? null : (parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform);
+		if (target == null)
+		{
+			Console.WriteLine("no object at " + path);
+			return;
+		}
+		Show(target, 0);
+	}
+
+	static void Show(Transform t, int depth)
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.Append(' ', depth * 2).Append(t.name);
+		sb.Append(t.gameObject.activeSelf ? "" : " (inactive)");
+		sb.Append(' ').Append(t.localPosition);
+		UILabel label = t.GetComponent<UILabel>();
+		if (label != null)
+			sb.AppendFormat(" label \"{0}\"", label.text);
+		UISprite sprite = t.GetComponent<UISprite>();
+		if (sprite != null)
+			sb.AppendFormat(" sprite \"{0}\"", sprite.spriteName);
+		Console.WriteLine(sb.ToString());
+		for (int i = 0; i < t.childCount; i++)
+			Show(t.GetChild(i), depth + 1);
+	}
+}

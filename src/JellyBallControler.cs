@@ -1,0 +1,7 @@
+/// <summary>
+/// The runner's jelly ball.
+/// </summary>
+public class JellyBallControler
+{
+	public bool IsIng;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The runner's jump.
+/// </summary>
+public class JumpControler
+{
+	public void BeginJump()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A shadow under a level object.
+/// </summary>
+public class Shadow : CCPoolable
+{
+}
