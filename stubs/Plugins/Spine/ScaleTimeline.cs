@@ -4,52 +4,24 @@ using System.Collections.Generic;
 
 namespace Spine
 {
+	/// <summary>
+	/// Frames as TranslateTimeline's (time, x, y); x and y multiply the bone's setup scale.
+	/// </summary>
 	[Serializable]
-	public class ScaleTimeline : Timeline
+	public class ScaleTimeline : TranslateTimeline
 	{
-		public int boneIndex;
-
-		/// <summary>
-		/// time, x, y for each frame; x and y multiply the bone's setup scale.
-		/// </summary>
-		public float[] frames = new float[0];
-
 		public ScaleTimeline ()
 		{
 		}
 
-		public ScaleTimeline (int frameCount)
+		public ScaleTimeline (int frameCount) : base(frameCount)
 		{
-			frames = new float[frameCount * 3];
-		}
-
-		public void SetFrame (int frameIndex, float time, float x, float y)
-		{
-			frameIndex *= 3;
-			frames[frameIndex] = time;
-			frames[frameIndex + 1] = x;
-			frames[frameIndex + 2] = y;
 		}
 
 		public override void Apply (Skeleton skeleton, float lastTime, float time, List<Event> events, float alpha)
 		{
-			if (frames.Length == 0 || time < frames[0]) return;
-
 			float x, y;
-			if (time >= frames[frames.Length - 3])
-			{
-				x = frames[frames.Length - 2];
-				y = frames[frames.Length - 1];
-			}
-			else
-			{
-				float percent;
-				int frameIndex = FindFrame(frames, time, 3, out percent);
-				float previousX = frames[frameIndex - 2];
-				float previousY = frames[frameIndex - 1];
-				x = previousX + (frames[frameIndex + 1] - previousX) * percent;
-				y = previousY + (frames[frameIndex + 2] - previousY) * percent;
-			}
+			if (!Sample(time, out x, out y)) return;
 
 			Bone bone = skeleton.Bones[boneIndex];
 			bone.ScaleX += (bone.Data.ScaleX * x - bone.ScaleX) * alpha;

@@ -33,9 +33,22 @@ namespace Spine
 
 		public override void Apply (Skeleton skeleton, float lastTime, float time, List<Event> events, float alpha)
 		{
-			if (frames.Length == 0 || time < frames[0]) return;
-
 			float x, y;
+			if (!Sample(time, out x, out y)) return;
+
+			Bone bone = skeleton.Bones[boneIndex];
+			bone.X += (bone.Data.X + x - bone.X) * alpha;
+			bone.Y += (bone.Data.Y + y - bone.Y) * alpha;
+		}
+
+		/// <summary>
+		/// The keyed x and y at time; false before the first key.
+		/// </summary>
+		protected bool Sample (float time, out float x, out float y)
+		{
+			x = y = 0f;
+			if (frames.Length == 0 || time < frames[0]) return false;
+
 			if (time >= frames[frames.Length - 3])
 			{
 				x = frames[frames.Length - 2];
@@ -50,10 +63,7 @@ namespace Spine
 				x = previousX + (frames[frameIndex + 1] - previousX) * percent;
 				y = previousY + (frames[frameIndex + 2] - previousY) * percent;
 			}
-
-			Bone bone = skeleton.Bones[boneIndex];
-			bone.X += (bone.Data.X + x - bone.X) * alpha;
-			bone.Y += (bone.Data.Y + y - bone.Y) * alpha;
+			return true;
 		}
 	}
 }
