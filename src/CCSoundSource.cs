@@ -28,7 +28,8 @@ public class CCSoundSource
 	private bool stopAfterFade = false;
 	private float fadeFrom, fadeTo, fadeDelay, fadeDuration, fadeTime;
 
-	// Smooth volume: volume goes from smoothFrom to smoothTo over smoothDuration after smoothDelay.
+	// Smooth volume: a factor going from smoothFrom to smoothTo over smoothDuration after smoothDelay.
+	private float smooth = 1.0f;
 	private bool smoothing = false;
 	private float smoothFrom, smoothTo, smoothDelay, smoothDuration, smoothTime;
 
@@ -69,6 +70,7 @@ public class CCSoundSource
 		float startDelay = clip.delay + delay;
 
 		paused = false;
+		smooth = 1.0f;
 		smoothing = false;
 		stopAfterFade = false;
 
@@ -125,7 +127,7 @@ public class CCSoundSource
 			v *= group.DerivedVolume;
 		if (volumeGroup != null)
 			v *= volumeGroup.DerivedVolume;
-		v *= clip.DataVolume * volume * fade;
+		v *= clip.DataVolume * volume * fade * smooth;
 
 		audioSource.volume = v;
 	}
@@ -147,22 +149,27 @@ public class CCSoundSource
 		if (duration <= 0.0f && delay <= 0.0f)
 		{
 			smoothing = false;
-			volume = targetVolume;
+			smooth = targetVolume;
 			UpdateVolume();
 			return;
 		}
 
 		smoothing = true;
-		smoothFrom = volume;
+		smoothFrom = smooth;
 		smoothTo = targetVolume;
 		smoothDelay = delay;
 		smoothDuration = duration;
 		smoothTime = 0.0f;
 	}
 
+	/// <summary>
+	/// Ends the ramp and plays at the source's own volume again.
+	/// </summary>
 	public void ClearSmoothVolume()
 	{
 		smoothing = false;
+		smooth = 1.0f;
+		UpdateVolume();
 	}
 
 	public void Update()
@@ -195,7 +202,7 @@ public class CCSoundSource
 		{
 			smoothTime += dt;
 			float t = Progress(smoothTime, smoothDelay, smoothDuration);
-			volume = Mathf.Lerp(smoothFrom, smoothTo, t);
+			smooth = Mathf.Lerp(smoothFrom, smoothTo, t);
 			changed = true;
 
 			if (t >= 1.0f)

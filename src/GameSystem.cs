@@ -25,6 +25,10 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		string error = SysTable.Load();
 		if (!string.IsNullOrEmpty(error))
 			Debug.LogError(error);
+
+		// The boot scene's listener; CCSound.Init finds it and keeps it.
+		gameObject.AddComponent<AudioListener>();
+		new GameObject("CCSound").AddComponent<CCSound>().Init();
 	}
 
 	void Update()
