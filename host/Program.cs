@@ -54,6 +54,13 @@ static class Program
 					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
 					Engine.Step(Frame);
 					break;
+				case "click":
+					Click(argument);
+					break;
+				case "ok":
+				case "yesno":
+					Dialog(words[0], argument.Split(' '));
+					break;
 				case "show":
 					Show(argument);
 					break;
@@ -91,6 +98,29 @@ static class Program
 				sb.AppendFormat(", runner {0} at {1}, distance {2:0.#}", Character.Self.Control, Character.Self.transform.position, Character.Self.Distance);
 		}
 		Console.WriteLine(sb.ToString());
+	}
+
+	/// <summary>Sends OnClick to the object at the path, as NGUI's camera does for a touched collider, during a frame.</summary>
+	static void Click(string path)
+	{
+		GameObject target = GameObject.Find(path);
+		if (target == null)
+			Console.WriteLine("no object at " + path);
+		else
+			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.Step(Frame);
+	}
+
+	/// <summary>Pushes an OK or Yes/No box as a screen would (TITLE TEXT [TIMEOUT]); its actions print which button ran.</summary>
+	static void Dialog(string kind, string[] words)
+	{
+		string title = words[0], text = words.Length > 1 ? words[1] : "";
+		float timeout = words.Length > 2 ? float.Parse(words[2]) : 0f;
+		if (kind == "ok")
+			SysDlg_OK.Push(text, title, okAction: () => Console.WriteLine("ok action: OK"), timeout: timeout);
+		else
+			SysDlg_YesNo.Push(text, title, yesAction: () => Console.WriteLine("yesno action: Yes"), noAction: () => Console.WriteLine("yesno action: No"), timeout: timeout);
+		Engine.Step(Frame);
 	}
 
 	/// <summary>Prints the object at the path and its subtree: active, position, label texts, sprite names.</summary>

@@ -1,11 +1,8 @@
-using System;
-
 /// <summary>
 /// A stopwatch over engine time (Time.time, scaled) or real time (Time.realtimeSinceStartup).
 /// Time is the seconds since the start or the last ReStart, paused spans excluded; 0 before any
-/// start.
+/// start. Not serialized: a copied object keeps the clock its own field initializer made.
 /// </summary>
-[Serializable]
 public class CCTimeSource
 {
 	public enum TimeType

@@ -25,10 +25,12 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		string error = SysTable.Load();
 		if (!string.IsNullOrEmpty(error))
 			Debug.LogError(error);
+		SysDlg.StaticInit();
 	}
 
 	void Update()
 	{
 		NonScaledTime.Update();
+		SysDlg.UpdateSysUIRoot();
 	}
 }

@@ -118,7 +118,7 @@ public class SysDlg : MonoBehaviour {
         var go     = Instantiate(prefab) as GameObject;
         var dlg    = go.GetComponent<SysDlg>();
         
-        dlg.timeout       = 0f;
+        dlg.timeout       = timeout;
         dlg.timeoutAction = timeoutAction;
         // The timeout is measured from this moment.
         dlg.pushedTime    = dlg.time.Time;
@@ -139,11 +139,12 @@ public class SysDlg : MonoBehaviour {
         for (int i = stack.Count - 1; i >= 0; --i)
         {
             if (stack[i] == dlgToPop) {
+                // Off the stack first, so a Popped that pops it again finds nothing.
+                stack.RemoveAt(i);
                 // Popped runs before the object is destroyed, so subclass callbacks can still use
                 // their fields.
                 dlgToPop.Popped(timeouted);
                 DestroyImmediate(dlgToPop.gameObject);
-                stack.RemoveAt(i);
                 ReLayout();
                 DeActivateSysUIRoot();
                 return;

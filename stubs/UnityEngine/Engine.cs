@@ -89,6 +89,19 @@ namespace UnityEngine
 			Random.seed = 0;
 		}
 
+		/// <summary>Stand-in only: the application goes to the background (true) or comes back (false); live scripts get OnApplicationPause.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (GameObject go in scene.ToArray())
+			{
+				foreach (Component c in go.components.ToArray())
+				{
+					if (c is MonoBehaviour && IsLive(c))
+						SendTo(c, "OnApplicationPause", paused);
+				}
+			}
+		}
+
 		static bool IsLive(Component c)
 		{
 			if (c.destroyed || c.owner == null || !c.owner.activeInHierarchy)
