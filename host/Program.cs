@@ -149,6 +149,9 @@ static class Program
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null)
 			sb.AppendFormat(" sprite \"{0}\"", sprite.spriteName);
+		UISlider slider = t.GetComponent<UISlider>();
+		if (slider != null)
+			sb.AppendFormat(" slider {0:0.00}", slider.sliderValue);
 		Console.WriteLine(sb.ToString());
 		for (int i = 0; i < t.childCount; i++)
 			Show(t.GetChild(i), depth + 1);
