@@ -29,10 +29,12 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		// The boot scene's listener; CCSound.Init finds it and keeps it.
 		gameObject.AddComponent<AudioListener>();
 		new GameObject("CCSound").AddComponent<CCSound>().Init();
+		SysDlg.StaticInit();
 	}
 
 	void Update()
 	{
 		NonScaledTime.Update();
+		SysDlg.UpdateSysUIRoot();
 	}
 }
