@@ -60,6 +60,12 @@ static class Program
 				case "status":
 					Status(scene);
 					break;
+				case "patch":
+					PatchCommands.Patch(argument);
+					break;
+				case "image":
+					PatchCommands.Image(argument);
+					break;
 				case "quit":
 					return 0;
 				default:

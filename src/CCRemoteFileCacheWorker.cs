@@ -8,7 +8,12 @@ using UnityEngine;
 /// </summary>
 public class CCRemoteFileCacheWorker : MonoBehaviour
 {
+	// The most textures kept; the least recently cached or touched one goes first.
+	private const int Capacity = 64;
+
 	private Dictionary<string, Texture2D> cache = new Dictionary<string, Texture2D>();
+	// The cached URLs, least recently used first.
+	private List<string> recent = new List<string>();
 	// Callbacks of the requests still downloading, by request id.
 	private Dictionary<uint, Action<Texture2D>> pending = new Dictionary<uint, Action<Texture2D>>();
 	// 0 means a refused request, so ids start at 1.
@@ -26,10 +31,12 @@ public class CCRemoteFileCacheWorker : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nothing is evicted from the cache, so a use needs no refresh.
+	/// Marks url's texture as recently used, so it is kept longest.
 	/// </summary>
 	public void Touch(string url)
 	{
+		if (url != null && recent.Remove(url))
+			recent.Add(url);
 	}
 
 	/// <summary>
@@ -69,7 +76,10 @@ public class CCRemoteFileCacheWorker : MonoBehaviour
 		pending.Clear();
 
 		if (!outstandingOnly)
+		{
 			cache.Clear();
+			recent.Clear();
+		}
 	}
 
 	private IEnumerator Download(uint id, string url)
@@ -82,6 +92,13 @@ public class CCRemoteFileCacheWorker : MonoBehaviour
 		{
 			texture = www.texture;
 			cache[url] = texture;
+			recent.Remove(url);
+			recent.Add(url);
+			if (recent.Count > Capacity)
+			{
+				cache.Remove(recent[0]);
+				recent.RemoveAt(0);
+			}
 		}
 		else
 		{

@@ -10,7 +10,7 @@ public static class DownloadableAssets
     /// XOR key for patch bytes; applying EncryptDecryptPatch twice restores the data.
     /// </summary>
     public const byte PatchKey = 135;
-    private const string baseUrl = "https://cdn.example/patch/";    
+    public static string baseUrl = "https://cdn.example/patch/";    
     
     private const string PatchBucket = "0000";
     
@@ -374,6 +374,7 @@ public static class DownloadableAssets
                 CatalogueItem li = new CatalogueItem();
                 li.name = remoteItem.name;
                 li.version = remoteItem.version;
+                li.date = remoteItem.date;
                 li.checksum = remoteItem.checksum;
                 li.fileSize = remoteItem.fileSize;
                 downlist.Add(li);

@@ -6,20 +6,15 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		static string dataPath;
-
-		/// <summary>The folder named by PERSISTENT_DATA_PATH, else a folder in the temp directory.</summary>
+		/// <summary>The folder named by PERSISTENT_DATA_PATH (read on each use), else a folder in the temp directory.</summary>
 		public static string persistentDataPath
 		{
 			get
 			{
-				if (dataPath == null)
-				{
-					dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-					if (string.IsNullOrEmpty(dataPath))
-						dataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
-					Directory.CreateDirectory(dataPath);
-				}
+				string dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+				if (string.IsNullOrEmpty(dataPath))
+					dataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
+				Directory.CreateDirectory(dataPath);
 				return dataPath;
 			}
 		}
