@@ -8,6 +8,13 @@ public class Animatable : CCPoolable
 	private tk2dSpineAnimation mSpineAnimation;
 
 	/// <summary>
+	/// The entry queued by PlayQueuedAnimation, with its loop flag and speed, until it starts.
+	/// </summary>
+	private Spine.TrackEntry mQueued;
+	private bool mQueuedLoop;
+	private float mQueuedSpeed;
+
+	/// <summary>
 	/// Only caches the component: the order of Awake against tk2dSpineAnimation is not defined, so
 	/// its state is not used here.
 	/// </summary>
@@ -18,6 +25,21 @@ public class Animatable : CCPoolable
 
 	protected virtual void Update()
 	{
+		StartQueued();
+	}
+
+	/// <summary>
+	/// tk2dSpineAnimation copies its own loop onto the playing entry each frame and stops a finished
+	/// one-shot, so once the queued entry plays, the component takes its loop flag and speed.
+	/// </summary>
+	private void StartQueued()
+	{
+		if (mQueued != null && mSpineAnimation.state.GetCurrent(0) == mQueued)
+		{
+			mSpineAnimation.loop = mQueuedLoop;
+			mSpineAnimation.animationSpeed = mQueuedSpeed;
+			mQueued = null;
+		}
 	}
 
 	/// <summary>
@@ -28,6 +50,7 @@ public class Animatable : CCPoolable
 		if (mSpineAnimation == null || mSpineAnimation.state == null)
 			return;
 
+		mQueued = null;
 		mSpineAnimation.loop = loop;
 		mSpineAnimation.animationSpeed = speed;
 		mSpineAnimation.animationName = name;
@@ -38,6 +61,13 @@ public class Animatable : CCPoolable
 	/// </summary>
 	public void PlayQueuedAnimation(string name, bool loop, float speed = 1f)
 	{
+		if (mSpineAnimation == null || mSpineAnimation.state == null)
+			return;
+
+		mQueued = mSpineAnimation.state.AddAnimation(0, name, loop, 0f);
+		mQueuedLoop = loop;
+		mQueuedSpeed = speed;
+		StartQueued();
 	}
 
 	/// <summary>
@@ -81,6 +111,7 @@ public class Animatable : CCPoolable
 		if (mSpineAnimation == null || mSpineAnimation.state == null)
 			return;
 
+		mQueued = null;
 		mSpineAnimation.state.ClearTrack(0);
 	}
 

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Blinks the alpha of a Spine skeleton for a time. Process is called each frame.
+/// Blinks the alpha of a Spine skeleton between alpha and 0 every interval for a time, then leaves
+/// it at alpha. Process is called each frame.
 /// </summary>
 public class Blinker
 {
@@ -52,10 +53,24 @@ public class Blinker
 		if (mElapsedTime >= mTime)
 		{
 			mIsIng = false;
+			SetAlpha(mAlpha);
 			if (mEndDelegate != null)
 			{
 				mEndDelegate();
 			}
+		}
+		else
+		{
+			// Shown at alpha for one interval, hidden for the next.
+			SetAlpha((int)(mElapsedTime / mInterval) % 2 == 0 ? mAlpha : 0f);
+		}
+	}
+
+	private void SetAlpha(float alpha)
+	{
+		if (mTarget != null && mTarget.skeleton != null)
+		{
+			mTarget.skeleton.A = alpha;
 		}
 	}
 }

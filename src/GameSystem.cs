@@ -21,6 +21,7 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 	{
 		base.Awake();
 		DontDestroyOnLoad(gameObject);
+		tk2dSpineSkeleton.InitShaders();
 
 		string error = SysTable.Load();
 		if (!string.IsNullOrEmpty(error))

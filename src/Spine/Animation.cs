@@ -212,6 +212,9 @@ namespace Spine
 				int numEventTimelines = this.eventTimelines.Count;
 				for(int i = 0; i < numEventTimelines; ++i) this.Timelines.Add(this.eventTimelines[i]);
 			}
+			if(this.drawOrderTimelines != null) {
+				for(int i = 0; i < this.drawOrderTimelines.Count; ++i) this.Timelines.Add(this.drawOrderTimelines[i]);
+			}
 			if(this.attachmentTimelines != null) {
 				int numAttachmentTimelines = this.attachmentTimelines.Count;
 				for(int i = 0; i < numAttachmentTimelines; ++i) this.Timelines.Add(this.attachmentTimelines[i]);

@@ -1,4 +1,6 @@
-// Stand-in for spine-tk2d's tk2dSpineSkeletonDataAsset with the game's extra fields: builds a plain SkeletonData from its fields.
+// Stand-in for spine-tk2d's tk2dSpineSkeletonDataAsset with the game's extra fields: builds a SkeletonData from its fields.
+// Bones, slots and region attachments are plain entries; the animations are serialized Spine.Animations
+// (Name, Duration and the per-kind timeline lists), each run through Animation.PostLoad.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +14,51 @@ public class tk2dSpineSkeletonDataAsset : ScriptableObject
 		Middle,
 		Last,
 		Custom,
+	}
+
+	[Serializable]
+	public class BoneEntry
+	{
+		public string name;
+		/// <summary>
+		/// Name of an earlier bone; empty for the root.
+		/// </summary>
+		public string parent;
+		public float x, y, rotation;
+		public float scaleX = 1, scaleY = 1;
+	}
+
+	[Serializable]
+	public class SlotEntry
+	{
+		public string name;
+		public string bone;
+		/// <summary>
+		/// Attachment shown in the setup pose; empty for none.
+		/// </summary>
+		public string attachment;
+		public Color color = Color.white;
+	}
+
+	[Serializable]
+	public class AttachmentEntry
+	{
+		/// <summary>
+		/// Skin the attachment belongs to; empty for "default".
+		/// </summary>
+		public string skin;
+		public string slot;
+		public string name;
+		/// <summary>
+		/// Index into spritesData.materials.
+		/// </summary>
+		public int material;
+		public float x, y, rotation, width, height;
+		public float scaleX = 1, scaleY = 1;
+		/// <summary>
+		/// Corner UVs bottom-left, top-left, top-right, bottom-right; empty for the whole texture.
+		/// </summary>
+		public float[] uvs;
 	}
 
 	public tk2dSpriteCollectionData spritesData;
@@ -37,26 +84,16 @@ public class tk2dSpineSkeletonDataAsset : ScriptableObject
 
 	public float edPreviewTime = 0f;
 
-	/// <summary>
-	/// Bone names; the first is the root and the others hang from it at its origin. Empty gives one bone "root".
-	/// </summary>
-	public string[] boneNames = new string[0];
+	public BoneEntry[] bones = new BoneEntry[0];
 
 	/// <summary>
-	/// Animation names, with their durations in seconds at the same index.
+	/// Slots in setup drawing order.
 	/// </summary>
-	public string[] animationNames = new string[0];
+	public SlotEntry[] slots = new SlotEntry[0];
 
-	public float[] animationDurations = new float[0];
+	public AttachmentEntry[] attachments = new AttachmentEntry[0];
 
-	/// <summary>
-	/// Events keyed in animations: the animation's name, the event's name and its time at the same index.
-	/// </summary>
-	public string[] eventAnimations = new string[0];
-
-	public string[] eventNames = new string[0];
-
-	public float[] eventTimes = new float[0];
+	public List<Spine.Animation> animations = new List<Spine.Animation>();
 
 	[NonSerialized]
 	SkeletonData mSkeletonData;
@@ -65,8 +102,7 @@ public class tk2dSpineSkeletonDataAsset : ScriptableObject
 	AnimationStateData mStateData;
 
 	/// <summary>
-	/// The skeleton data, built once: bones, one slot without attachment on the root, the default
-	/// skin and the animations, each already through Animation.PostLoad.
+	/// The skeleton data, built once; its animations have been through Animation.PostLoad.
 	/// </summary>
 	public SkeletonData GetSkeletonData()
 	{
@@ -75,29 +111,55 @@ public class tk2dSpineSkeletonDataAsset : ScriptableObject
 		SkeletonData data = new SkeletonData();
 		data.Name = name;
 
-		BoneData root = new BoneData((boneNames != null && boneNames.Length > 0) ? boneNames[0] : "root", null);
-		data.Bones.Add(root);
-		for (int i = 1; boneNames != null && i < boneNames.Length; ++i)
+		foreach (BoneEntry b in bones)
 		{
-			data.Bones.Add(new BoneData(boneNames[i], root));
+			BoneData parent = string.IsNullOrEmpty(b.parent) ? null : data.Bones[data.FindBoneIndex(b.parent)];
+			BoneData bone = new BoneData(b.name, parent);
+			bone.X = b.x;
+			bone.Y = b.y;
+			bone.Rotation = b.rotation;
+			bone.ScaleX = b.scaleX;
+			bone.ScaleY = b.scaleY;
+			data.Bones.Add(bone);
 		}
 
-		data.Slots.Add(new SlotData("slot", root));
-
-		Skin defaultSkin = new Skin("default");
-		data.Skins.Add(defaultSkin);
-		data.DefaultSkin = defaultSkin;
-
-		for (int i = 0; animationNames != null && i < animationNames.Length; ++i)
+		foreach (SlotEntry s in slots)
 		{
-			string animationName = animationNames[i];
-			float duration = (animationDurations != null && i < animationDurations.Length) ? animationDurations[i] : 0f;
+			SlotData slot = new SlotData(s.name, data.Bones[data.FindBoneIndex(s.bone)]);
+			slot.R = s.color.r;
+			slot.G = s.color.g;
+			slot.B = s.color.b;
+			slot.A = s.color.a;
+			slot.AttachmentName = string.IsNullOrEmpty(s.attachment) ? null : s.attachment;
+			data.Slots.Add(slot);
+		}
 
-			List<Timeline> timelines = new List<Timeline>();
-			EventTimeline eventTimeline = BuildEventTimeline(animationName);
-			if (eventTimeline != null) timelines.Add(eventTimeline);
+		foreach (AttachmentEntry a in attachments)
+		{
+			string skinName = string.IsNullOrEmpty(a.skin) ? "default" : a.skin;
+			Skin skin = data.FindSkin(skinName);
+			if (skin == null)
+			{
+				skin = new Skin(skinName);
+				data.Skins.Add(skin);
+			}
 
-			Spine.Animation animation = new Spine.Animation(animationName, timelines, duration);
+			RegionAttachment region = new RegionAttachment(a.name);
+			region.Material = spritesData == null ? null : spritesData.inst.materials[a.material];
+			region.X = a.x;
+			region.Y = a.y;
+			region.Rotation = a.rotation;
+			region.Width = a.width;
+			region.Height = a.height;
+			region.ScaleX = a.scaleX;
+			region.ScaleY = a.scaleY;
+			if (a.uvs != null && a.uvs.Length == 8) region.UVs = a.uvs;
+			skin.AddAttachment(data.FindSlotIndex(a.slot), a.name, region);
+		}
+		data.DefaultSkin = data.FindSkin("default");
+
+		foreach (Spine.Animation animation in animations)
+		{
 			animation.PostLoad(data);
 			data.Animations.Add(animation);
 		}
@@ -113,28 +175,5 @@ public class tk2dSpineSkeletonDataAsset : ScriptableObject
 			mStateData = new AnimationStateData(GetSkeletonData());
 		}
 		return mStateData;
-	}
-
-	EventTimeline BuildEventTimeline(string animationName)
-	{
-		List<int> keys = new List<int>();
-		for (int i = 0; eventAnimations != null && i < eventAnimations.Length; ++i)
-		{
-			if (eventAnimations[i] == animationName && eventNames != null && i < eventNames.Length && eventTimes != null && i < eventTimes.Length)
-			{
-				keys.Add(i);
-			}
-		}
-		if (keys.Count == 0) return null;
-
-		// Keys must be in time order for the timeline's search.
-		keys.Sort(delegate(int a, int b) { return eventTimes[a].CompareTo(eventTimes[b]); });
-
-		EventTimeline timeline = new EventTimeline(keys.Count);
-		for (int k = 0; k < keys.Count; ++k)
-		{
-			timeline.SetFrame(k, eventTimes[keys[k]], new Spine.Event(eventNames[keys[k]]));
-		}
-		return timeline;
 	}
 }
