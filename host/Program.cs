@@ -26,6 +26,8 @@ static class Program
 				UnityEngine.Random.seed = value;
 			else if (args[i] == "--character")
 				Account.Instance.SelectCharacter = value;
+			else if (args[i] == "--partner")
+				Account.Instance.SelectPartner = Account.Instance.MyPartners().Find(p => p.Sid == value) ?? new AHCandymonInfo(value, 1);
 		}
 
 		new GameObject("GameSystem").AddComponent<GameSystem>();
@@ -49,6 +51,14 @@ static class Program
 					break;
 				case "frames":
 					Steps(int.Parse(argument));
+					break;
+				case "tap":
+					Touch(true);
+					Touch(false);
+					break;
+				case "press":
+				case "release":
+					Touch(words[0] == "press");
 					break;
 				case "key":
 					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
@@ -96,14 +106,20 @@ static class Program
 		sb.AppendFormat(", tables {0}", SysTable.loaded ? "loaded" : "not loaded");
 		if (scene == "run")
 		{
-			if (InGameManager.Self != null)
-				sb.AppendFormat(", score {0}", InGameManager.Self.Score);
-			if (LevelViewer.Self != null)
-				sb.AppendFormat(", level speed {0:0.#}, scrolled {1:0.#}", LevelViewer.Self.Speed, LevelViewer.Self.viewerPosition);
-			if (Character.Self != null)
-				sb.AppendFormat(", runner {0} at {1}, distance {2:0.#}", Character.Self.Control, Character.Self.transform.position, Character.Self.Distance);
+			Character runner = Character.Self;
+			sb.AppendFormat(", distance {0:0}, level speed {1:0.#}, timeScale {2:0.##}, score {3}{4}",
+				runner.Distance, LevelViewer.Self.Speed, Time.timeScale, InGameManager.Self.Score, InGameManager.Self.IsOver ? " (run over)" : "");
+			sb.AppendFormat(", candy {0:0.#}, control {1}, runner at {2}, partner at {3}",
+				runner.Status.CandyTime, runner.Control, runner.Transform.position, runner.mCandymon.Transform.position);
 		}
 		Console.WriteLine(sb.ToString());
+	}
+
+	/// <summary>The mouse button as a touch, held or released from the next frame on.</summary>
+	static void Touch(bool pressed)
+	{
+		Input.SetMouseButton(0, pressed);
+		Engine.Step(Frame);
 	}
 
 	/// <summary>Sends OnClick to the object at the path, as NGUI's camera does for a touched collider, during a frame.</summary>

@@ -74,6 +74,15 @@ public class Account
 		return 0;
 	}
 
+	/// <summary>
+	/// Level of an owned character; 0 when it is not owned.
+	/// </summary>
+	public int GetCharacterLv(int id)
+	{
+		int level;
+		return characters.TryGetValue(id, out level) ? level : 0;
+	}
+
 	public int GetCharacterCount()
 	{
 		return characters.Count;

@@ -55,6 +55,7 @@ public class Character : MonoBehaviour
 
 	public Candymon mCandymon;
 
+	public SpeedControler mSpeedControler;
 	public DeadControler mDeadControler;
 	public FeverControler mFeverControler;
 	public JellyBallControler mJellyBallControler;
@@ -63,9 +64,17 @@ public class Character : MonoBehaviour
 
 	public CharacterModel[] mModels;
 
+	/// <summary>
+	/// The runner's own skill; a character without one has the plain CharacterImm.
+	/// </summary>
+	public CharacterImm mImm;
+
 	public Vector3 mWingOffset;
 
-	public float PerDecreaseCandyTime;
+	/// <summary>
+	/// Candy time taken at each candy tick, once a second.
+	/// </summary>
+	public float PerDecreaseCandyTime = 4f;
 
 	public CharacterInfo Data;
 	public CharacterStatus Status;
@@ -74,6 +83,10 @@ public class Character : MonoBehaviour
 
 	private CONTROL mControl = CONTROL.RUN;
 	private CONTROL mLastControl = CONTROL.RUN;
+	private float mRunX;
+	private float mCandyTick;
+	private float mInvincibleTime;
+	private Blinker mBlinker = new Blinker();
 
 	public CONTROL Control
 	{
@@ -96,18 +109,112 @@ public class Character : MonoBehaviour
 		get { return Collider.bounds.center; }
 	}
 
+	public bool IsInvincible
+	{
+		get { return mInvincibleTime > 0f; }
+	}
+
 	private void Awake()
 	{
 		Self = this;
 		Transform = transform;
 		Collider = GetComponent<CapsuleCollider>();
 		Status = new CharacterStatus();
+		mRunX = Transform.position.x;
 
+		GroundLayer = LayerMask.NameToLayer("Ground");
+		WaterLayer = LayerMask.NameToLayer("Water");
+		InWaterInLayer = LayerMask.NameToLayer("InWaterIn");
+		InWaterLayer = LayerMask.NameToLayer("InWater");
+		InWaterOutLayer = LayerMask.NameToLayer("InWaterOut");
+		HitLayer = GroundLayer;
+
+		mSpeedControler = new SpeedControler(this);
 		mDeadControler = new DeadControler(this);
 		mFeverControler = new FeverControler();
 		mJellyBallControler = new JellyBallControler();
-		mJumpControler = new JumpControler();
+		mJumpControler = new JumpControler(this);
 		mMagnetControler = new MagnetControler();
+	}
+
+	private void Update()
+	{
+		mSpeedControler.Process();
+		if (mDeadControler.IsIng)
+		{
+			mDeadControler.Process();
+			return;
+		}
+
+		Distance = LevelViewer.Self.viewerPosition;
+		int barrierType;
+		GameObject hitObject;
+		GroundPosition = GroundManager.Self.GetGroundPosition(Transform.position, Collider.radius, out barrierType, out hitObject);
+
+		if (Input.GetMouseButtonDown(0))
+			mImm.MouseDown();
+		if (Input.GetMouseButtonUp(0))
+		{
+			mImm.MouseUp();
+			mImm.MouseClick();
+		}
+
+		// Running off the edge of the ground starts a fall.
+		if (mControl == CONTROL.RUN && GroundPosition < Transform.position.y)
+			mJumpControler.BeginFall();
+		mJumpControler.Process();
+
+		if (mInvincibleTime > 0f)
+		{
+			mInvincibleTime -= Time.deltaTime;
+			mBlinker.Process();
+		}
+
+		mCandyTick += Time.deltaTime;
+		while (mCandyTick >= 1f)
+		{
+			mCandyTick -= 1f;
+			mImm.DecreaseCandyTime();
+		}
+
+		// Below the screen's bottom the runner has fallen into a gap.
+		if (Transform.position.y < 0f || Status.CandyTime <= 0f)
+		{
+			mDeadControler.SetDead(DeadControler.TYPE.NORMAL);
+			return;
+		}
+
+		Follow(mCandymon, new Vector3(80f, 0f, 1f));
+	}
+
+	/// <summary>
+	/// A follower takes its slot behind the runner and this frame's action, which it replays when
+	/// it reaches the runner's present distance.
+	/// </summary>
+	private void Follow(Tailer follower, Vector3 slot)
+	{
+		if (follower == null)
+			return;
+		follower.SetOffset(slot);
+		follower.PushAction(CTAction.Get(Distance, Transform.position.y));
+	}
+
+	/// <summary>
+	/// A tap jumps when the runner is on the ground.
+	/// </summary>
+	public void Jump()
+	{
+		if (mControl == CONTROL.RUN)
+			mJumpControler.BeginJump();
+	}
+
+	/// <summary>
+	/// Back on the ground after a jump or a fall.
+	/// </summary>
+	public void Land()
+	{
+		ChangeControl(CONTROL.RUN);
+		PlayAnimation(CharacterModel.TYPE.RUN);
 	}
 
 	public void ChangeControl(CONTROL control)
@@ -129,8 +236,13 @@ public class Character : MonoBehaviour
 	{
 	}
 
-	public void SetInvincible(float time, Color color, float x = 0f)
+	/// <summary>
+	/// No damage for time seconds, the models blinking every interval (0.1 s when 0).
+	/// </summary>
+	public void SetInvincible(float time, Color color, float interval = 0f)
 	{
+		mInvincibleTime = time;
+		mBlinker.BeginAlpha(mModels[0], time, interval > 0f ? interval : 0.1f, color.a, null);
 	}
 
 	public void ClearMonster(int scoreMul)
@@ -139,36 +251,64 @@ public class Character : MonoBehaviour
 
 	public void PlayAnimation(CharacterModel.TYPE type)
 	{
+		PlayAnimation(CharacterModel.ClipName(type), CharacterModel.IsLoop(type));
 	}
 
 	public void PlayAnimation(string name, bool loop)
 	{
+		foreach (CharacterModel model in mModels)
+			model.PlayAnimation(name, loop);
 	}
 
 	public void PlayQueuedAnimation(CharacterModel.TYPE type)
 	{
+		foreach (CharacterModel model in mModels)
+			model.PlayQueuedAnimation(CharacterModel.ClipName(type), CharacterModel.IsLoop(type));
 	}
 
+	/// <summary>
+	/// True while that animation is the one playing and has not ended.
+	/// </summary>
 	public bool IsPlaying(CharacterModel.TYPE type)
 	{
-		return false;
+		return IsPlay(CharacterModel.ClipName(type));
 	}
 
 	public bool IsPlay(string name)
 	{
-		return false;
+		return mModels[0].IsPlaying(name);
 	}
 
 	public void BeginDead()
 	{
+		ChangeControl(CONTROL.DEAD);
+		mJumpControler.Stop();
+		mImm.BeginDead();
 	}
 
+	/// <summary>
+	/// The death is over: the runner's skill may revive it, or the run ends.
+	/// </summary>
 	public void EndDead()
 	{
+		mImm.EndDead();
+		if (!mImm.Resurrection())
+			InGameManager.Self.EndRun();
 	}
 
+	/// <summary>
+	/// Back on its feet at its place with this much candy, the level going again.
+	/// </summary>
 	public void Resurrection(float candyPower)
 	{
+		mDeadControler.Reset();
+		Status.CandyTime = candyPower;
+		Transform.position = new Vector3(mRunX, GroundManager.GroundY, Transform.position.z);
+		LevelViewer.Self.Speed = LevelViewer.FullSpeed;
+		CCBackgroundSet.speed = 1f;
+		ChangeControl(CONTROL.RUN);
+		PlayAnimation(CharacterModel.TYPE.RUN);
+		SetInvincible(2f, Color.white);
 	}
 
 	/// <summary>
@@ -176,7 +316,7 @@ public class Character : MonoBehaviour
 	/// </summary>
 	public Spine.Bone FindBone(string name)
 	{
-		return null;
+		return mModels[0].GetComponent<tk2dSpineSkeleton>().skeleton.FindBone(name);
 	}
 
 	public void DiveUp()

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the runner's own skill (the character_* components). Character calls the hooks; the
-/// base versions do nothing.
+/// base versions are the runner's plain behaviour.
 /// </summary>
 public class CharacterImm : MonoBehaviour
 {
@@ -44,8 +44,12 @@ public class CharacterImm : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// A tap jumps.
+	/// </summary>
 	public virtual void MouseClick()
 	{
+		mCharacter.Jump();
 	}
 
 	public virtual void SetDamage(Hurdle other)
@@ -72,7 +76,17 @@ public class CharacterImm : MonoBehaviour
 		return false;
 	}
 
+	/// <summary>
+	/// No drain in fever; boost candy is used before candy.
+	/// </summary>
 	public virtual void DecreaseCandyTime()
 	{
+		if (mCharacter.mFeverControler.IsIng)
+			return;
+
+		if (mCharacter.Status.BoostCandyTime > 0f)
+			mCharacter.Status.BoostCandyTime -= mCharacter.PerDecreaseCandyTime;
+		else
+			mCharacter.Status.CandyTime -= mCharacter.PerDecreaseCandyTime;
 	}
 }

@@ -1,7 +1,10 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The run.
+/// The run: builds what the run's scene held (the level, the managers, the HUD, the runner of the
+/// selected character and its partner), sets it going and ends it when the runner's death ends.
 /// </summary>
 public class InGameManager : MonoBehaviour
 {
@@ -9,8 +12,101 @@ public class InGameManager : MonoBehaviour
 
 	public int Score;
 
+	/// <summary>
+	/// True once the run has ended.
+	/// </summary>
+	public bool IsOver;
+
 	private void Awake()
 	{
 		Self = this;
+		new HurdleManager();
+		new GameObject("FXManager").AddComponent<FXManager>();
+		new GameObject("ShapeSpawner").AddComponent<ShapeSpawner>();
+		new GameObject("GroundManager").AddComponent<GroundManager>();
+		Instantiate(Resources.Load("UI/HUD"));
+		MakeCharacter();
+		MakeCandymon();
+		new GameObject("LevelViewer").AddComponent<LevelViewer>();
+	}
+
+	/// <summary>
+	/// SpeedControler eases the game speed from its own, which is 0 before the run; so the run
+	/// starts at normal speed by a push, which it takes at once, let go a frame later.
+	/// </summary>
+	private void Start()
+	{
+		Character.Self.mSpeedControler.Push(1f);
+		StartCoroutine(PopStartSpeed());
+	}
+
+	private IEnumerator PopStartSpeed()
+	{
+		yield return null;
+		Character.Self.mSpeedControler.Pop();
+	}
+
+	/// <summary>
+	/// The selected character: its row, skill and level, its model, and its own skill component.
+	/// </summary>
+	private void MakeCharacter()
+	{
+		SysTable.CHARACTER row = SysTable.Get<SysTable.CHARACTER>(Account.Instance.SelectCharacter);
+		GameObject go = (GameObject)Instantiate(Resources.Load("Characters/Character"), new Vector3(200f, GroundManager.GroundY, 0f), Quaternion.identity);
+		Character character = go.GetComponent<Character>();
+
+		character.Data = new CharacterInfo();
+		character.Data.Data = row;
+		character.Data.Skill = SysTable.Get<SysTable.CHARACTERSKILL>(row.CharacterSkill);
+		character.Data.SkillLevel = Math.Max(1, Account.Instance.GetCharacterLv(row.ID));
+		character.Status.MaxCandyTime = row.CandypowerCount;
+		character.Status.CandyTime = row.CandypowerCount;
+
+		GameObject model = (GameObject)Instantiate(Resources.Load("Characters/" + row.ModelName));
+		model.transform.parent = go.transform;
+		model.transform.localPosition = Vector3.zero;
+		character.mModels = new CharacterModel[] { model.GetComponent<CharacterModel>() };
+		character.mImm = go.AddComponent<CharacterImm>();
+		character.PlayAnimation(CharacterModel.TYPE.RUN);
+		character.mImm.StartGame();
+	}
+
+	/// <summary>
+	/// The selected partner, of the class its row names (a plain Candymon where there is none),
+	/// following the runner in the first slot.
+	/// </summary>
+	private void MakeCandymon()
+	{
+		AHCandymonInfo select = Account.Instance.SelectPartner;
+		SysTable.PARTNER row = SysTable.Get<SysTable.PARTNER>(select.Sid);
+		GameObject go = (GameObject)Instantiate(Resources.Load("Characters/Candymon"), new Vector3(120f, GroundManager.GroundY, 1f), Quaternion.identity);
+		GameObject model = Helper.CreateCandymonModel(row.ModelName);
+		model.transform.parent = go.transform;
+		model.transform.localPosition = Vector3.zero;
+
+		Type type = Type.GetType(row.ModelName);
+		if (type == null || !type.IsSubclassOf(typeof(Candymon)))
+			type = typeof(Candymon);
+		Candymon candymon = (Candymon)go.AddComponent(type);
+		candymon.Data = new PartnerInfo();
+		candymon.Data.Data = row;
+		candymon.Data.Skill = SysTable.Get<SysTable.PARTNERSKILL>(row.Skill);
+		candymon.Data.SkillLevel = Math.Max(1, select.level);
+		candymon.Model = model.GetComponent<Animatable>();
+		if (candymon.Model == null)
+			candymon.Model = model.AddComponent<Animatable>();
+		candymon.Added = true;
+		candymon.Model.PlayAnimation("RUN");
+		Character.Self.mCandymon = candymon;
+	}
+
+	/// <summary>
+	/// The runner's death has ended the run.
+	/// </summary>
+	public void EndRun()
+	{
+		IsOver = true;
+		LevelViewer.Self.Speed = 0f;
+		Debug.Log(string.Format("Run over: score {0}, distance {1:0}", Score, Character.Self.Distance));
 	}
 }

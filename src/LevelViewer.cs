@@ -1,17 +1,33 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 
 /// <summary>
-/// Scrolls the level: the objects it manages move left with Speed.
+/// Scrolls the level: the objects it manages move left with Speed, those that leave the screen go
+/// back to their pools, the level's objects spawn from the level data as they come into view, and
+/// entering a level eases the game speed to the level's time scale.
+/// Level data, Resources/Levels/level.txt, one entry a line (x is the distance along the level;
+/// an object at x shows at screen x = x - viewerPosition):
+///   level,x,timeScale          a level starts at x
+///   ground,x1,x2               ground from x1 to x2, a gap elsewhere
+///   obj,x,y,prefab             a pooled object spawned at x, y
 /// </summary>
 public class LevelViewer : MonoBehaviour
 {
 	public static LevelViewer Self;
 
+	public const float FullSpeed = 320f;
+
 	/// <summary>
-	/// Scroll speed in units per second; 0 means paused.
+	/// Objects this far left of the screen are done with.
 	/// </summary>
-	public float Speed = 320f;
+	private const float LeftEdge = -200f;
+
+	/// <summary>
+	/// Scroll speed in units per second of game time; 0 means paused.
+	/// </summary>
+	public float Speed = FullSpeed;
 
 	/// <summary>
 	/// Total distance scrolled.
@@ -23,11 +39,91 @@ public class LevelViewer : MonoBehaviour
 	/// </summary>
 	public float lastMoveStep;
 
+	private class Entry
+	{
+		public float x;
+		public float y;
+		public string prefab;
+	}
+
 	private List<GameObject> mManagedObjects = new List<GameObject>();
+	private List<Entry> mLevels = new List<Entry>();
+	private List<Entry> mObjects = new List<Entry>();
+	private int mNextLevel;
+	private int mNextObject;
+	private CCRtLevel mLevel;
 
 	private void Awake()
 	{
 		Self = this;
+		Load("Levels/level");
+	}
+
+	private void Load(string path)
+	{
+		StringReader reader = Helper.LoadTextAsset(path);
+		string line;
+		while ((line = reader.ReadLine()) != null)
+		{
+			string[] values = line.Split(',');
+			if (values.Length < 3)
+				continue;
+			float x = float.Parse(values[1], CultureInfo.InvariantCulture);
+			float value = float.Parse(values[2], CultureInfo.InvariantCulture);
+			switch (values[0])
+			{
+			case "level":
+				mLevels.Add(new Entry { x = x, y = value });
+				break;
+			case "ground":
+				GroundManager.Self.AddGround(x, value);
+				break;
+			case "obj":
+				mObjects.Add(new Entry { x = x, y = value, prefab = values[3] });
+				break;
+			}
+		}
+		mObjects.Sort((a, b) => a.x.CompareTo(b.x));
+	}
+
+	private void Update()
+	{
+		lastMoveStep = Speed * Time.deltaTime;
+		viewerPosition += lastMoveStep;
+
+		for (int i = mManagedObjects.Count - 1; i >= 0; --i)
+		{
+			GameObject go = mManagedObjects[i];
+			// An object back in its pool, or gone, is no longer the level's.
+			if (go == null || !go.activeInHierarchy)
+			{
+				mManagedObjects.RemoveAt(i);
+				continue;
+			}
+			Vector3 position = go.transform.position;
+			position.x -= lastMoveStep;
+			go.transform.position = position;
+			if (position.x < LeftEdge)
+			{
+				mManagedObjects.RemoveAt(i);
+				CCSys.Unspawn(go);
+			}
+		}
+
+		while (mNextLevel < mLevels.Count && mLevels[mNextLevel].x <= viewerPosition)
+		{
+			CCRtLevel level = new CCRtLevel();
+			level.timeScale = mLevels[mNextLevel++].y;
+			Character.Self.mSpeedControler.LevelChangedCallback(mLevel, level);
+			mLevel = level;
+		}
+
+		while (mNextObject < mObjects.Count && mObjects[mNextObject].x <= viewerPosition + Screen.width)
+		{
+			Entry entry = mObjects[mNextObject++];
+			GameObject go = CCSys.Spawn(entry.prefab, new Vector3(entry.x - viewerPosition, entry.y, 0f));
+			MakeManaged(go);
+		}
 	}
 
 	/// <summary>
