@@ -67,6 +67,18 @@ static class Program
 				case "status":
 					Status(scene);
 					break;
+				case "pick":
+					LobbyCommands.Pick(argument);
+					Engine.Step(Frame);
+					break;
+				case "book":
+					CandymonBookSlot.Show();
+					Engine.Step(Frame);
+					break;
+				case "drag":
+					LobbyCommands.Drag(float.Parse(argument));
+					Engine.Step(Frame);
+					break;
 				case "patch":
 					PatchCommands.Patch(argument);
 					break;
@@ -103,6 +115,8 @@ static class Program
 			if (Character.Self != null)
 				sb.AppendFormat(", runner {0} at {1}, distance {2:0.#}", Character.Self.Control, Character.Self.transform.position, Character.Self.Distance);
 		}
+		else
+			LobbyCommands.Status(sb);
 		Console.WriteLine(sb.ToString());
 	}
 

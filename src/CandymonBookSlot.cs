@@ -50,6 +50,8 @@ public class CandymonBookSlot : MonoBehaviour
     }
     public static void Show()
     {
+        // Rebuilt on every show so ownership changes since the last show are reflected.
+        SetDatas();
         if (mSlots != null)
         {
             for (int i = 0; i < mSlots.Count; i++)
@@ -60,11 +62,10 @@ public class CandymonBookSlot : MonoBehaviour
                 }
                 mSlots[i].enabled = true;
                 // Called directly so a slot rebinds at once instead of waiting for the next frame.
+                mSlots[i].mIsChanged = false;
                 mSlots[i].Update();
             }
         }
-        // Rebuilt on every show so ownership changes since the last show are reflected.
-        SetDatas();
     }
     public static void Hide()
     {

@@ -2,10 +2,19 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The lobby.
+/// The lobby. It builds the lobby's UI, which the scene held: "TopLayer" with the candymon pick
+/// window and its popups, the candymon book, the back layer and the partner level-up window.
 /// </summary>
 public class OutGameManager : SingletonMonoBehaviour<OutGameManager>
 {
+	protected override void Awake()
+	{
+		base.Awake();
+		// The book window finds its parts by absolute paths from "TopLayer".
+		GameObject top = Instantiate(Resources.Load("UI/TopLayer")) as GameObject;
+		top.name = "TopLayer";
+	}
+
 	/// <summary>
 	/// Plays a CCSound clip after the delay (scaled seconds).
 	/// </summary>
@@ -15,10 +24,12 @@ public class OutGameManager : SingletonMonoBehaviour<OutGameManager>
 	}
 
 	/// <summary>
-	/// Refreshes the lobby's partner list from the account; the lobby has no list yet.
+	/// Refreshes the lobby's partner list, the book's sorted list, from the account.
 	/// </summary>
 	public void SetPartnerList()
 	{
+		if (CandymonBookSlot.mDatas != null)
+			CandymonBookSlot.SetDatas();
 	}
 
 	private IEnumerator PlayAudioDelayed(string soundName, float delay)
