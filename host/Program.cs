@@ -77,6 +77,18 @@ static class Program
 				case "status":
 					Status(scene);
 					break;
+				case "pick":
+					LobbyCommands.Pick(argument);
+					Engine.Step(Frame);
+					break;
+				case "book":
+					CandymonBookSlot.Show();
+					Engine.Step(Frame);
+					break;
+				case "drag":
+					LobbyCommands.Drag(float.Parse(argument));
+					Engine.Step(Frame);
+					break;
 				case "patch":
 					PatchCommands.Patch(argument);
 					break;
@@ -112,6 +124,8 @@ static class Program
 			sb.AppendFormat(", candy {0:0.#}, control {1}, runner at {2}, partner at {3}",
 				runner.Status.CandyTime, runner.Control, runner.Transform.position, runner.mCandymon.Transform.position);
 		}
+		else
+			LobbyCommands.Status(sb);
 		Console.WriteLine(sb.ToString());
 	}
 
