@@ -77,6 +77,14 @@ static class Program
 				case "status":
 					Status(scene);
 					break;
+				case "combo":
+					ComboText.Play(int.Parse(argument), 0f);
+					Engine.Step(Frame);
+					break;
+				case "hint":
+					TutoAniIcon.Self.Show(int.Parse(argument));
+					Engine.Step(Frame);
+					break;
 				case "patch":
 					PatchCommands.Patch(argument);
 					break;
@@ -171,6 +179,9 @@ static class Program
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null)
 			sb.AppendFormat(" sprite \"{0}\"", sprite.spriteName);
+		tk2dSprite tinted = t.GetComponent<tk2dSprite>();
+		if (tinted != null)
+			sb.AppendFormat(" tint {0}", tinted.color);
 		UISlider slider = t.GetComponent<UISlider>();
 		if (slider != null)
 			sb.AppendFormat(" slider {0:0.00}", slider.sliderValue);

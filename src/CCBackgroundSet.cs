@@ -411,7 +411,7 @@ public class CCBackgroundSet : CCPoolable
 	
 	public void ExitFeverMode( float fadeOutDelay, float fadeInDelay, Action< string > changeAction, Color color )
 	{
-		Vector3 localPosition = this.covers[ 0 ].cover.transform.localPosition;
+		Vector3 localPosition = this.covers[ 1 ].cover.transform.localPosition;
 		localPosition.z = -92.0f;
 		this.covers[ 1 ].cover.transform.localPosition = localPosition;
 		this.covers[ 1 ].coverColor = color;

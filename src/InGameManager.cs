@@ -24,6 +24,9 @@ public class InGameManager : MonoBehaviour
 		new GameObject("FXManager").AddComponent<FXManager>();
 		new GameObject("ShapeSpawner").AddComponent<ShapeSpawner>();
 		new GameObject("GroundManager").AddComponent<GroundManager>();
+		// A hurdle death stops the background by its static speed; a new run scrolls it again.
+		CCBackgroundSet.speed = 1f;
+		Instantiate(Resources.Load("Backgrounds/Background"));
 		Instantiate(Resources.Load("UI/HUD"));
 		MakeCharacter();
 		MakeCandymon();

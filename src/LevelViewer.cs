@@ -9,7 +9,7 @@ using System.IO;
 /// entering a level eases the game speed to the level's time scale.
 /// Level data, Resources/Levels/level.txt, one entry a line (x is the distance along the level;
 /// an object at x shows at screen x = x - viewerPosition):
-///   level,x,timeScale          a level starts at x
+///   level,x,timeScale[,bg]     a level starts at x; bg names the background it fades to
 ///   ground,x1,x2               ground from x1 to x2, a gap elsewhere
 ///   obj,x,y,prefab             a pooled object spawned at x, y
 /// </summary>
@@ -43,7 +43,7 @@ public class LevelViewer : MonoBehaviour
 	{
 		public float x;
 		public float y;
-		public string prefab;
+		public string prefab; // for a level: the background it names
 	}
 
 	private List<GameObject> mManagedObjects = new List<GameObject>();
@@ -73,7 +73,7 @@ public class LevelViewer : MonoBehaviour
 			switch (values[0])
 			{
 			case "level":
-				mLevels.Add(new Entry { x = x, y = value });
+				mLevels.Add(new Entry { x = x, y = value, prefab = values.Length > 3 ? values[3] : null });
 				break;
 			case "ground":
 				GroundManager.Self.AddGround(x, value);
@@ -113,7 +113,10 @@ public class LevelViewer : MonoBehaviour
 		while (mNextLevel < mLevels.Count && mLevels[mNextLevel].x <= viewerPosition)
 		{
 			CCRtLevel level = new CCRtLevel();
-			level.timeScale = mLevels[mNextLevel++].y;
+			Entry entry = mLevels[mNextLevel++];
+			level.timeScale = entry.y;
+			if (entry.prefab != null && CCBackgroundSet.Self != null)
+				CCBackgroundSet.Self.SetBackground(entry.prefab, 1f, null, Color.black);
 			Character.Self.mSpeedControler.LevelChangedCallback(mLevel, level);
 			mLevel = level;
 		}
