@@ -170,6 +170,18 @@ public class Character : MonoBehaviour
 			mBlinker.Process();
 		}
 
+		if (!IsInvincible)
+		{
+			// A hurdle met hurts the runner; the runner's skill decides how.
+			Hurdle hurdle = HurdleManager.Self.Hit(Center, Collider.bounds.extents);
+			if (hurdle != null)
+			{
+				mImm.SetDamage(hurdle);
+				if (mDeadControler.IsIng)
+					return;
+			}
+		}
+
 		mCandyTick += Time.deltaTime;
 		while (mCandyTick >= 1f)
 		{
@@ -245,8 +257,19 @@ public class Character : MonoBehaviour
 		mBlinker.BeginAlpha(mModels[0], time, interval > 0f ? interval : 0.1f, color.a, null);
 	}
 
+	/// <summary>
+	/// Knocks away every hurdle on screen, each scoring its points scoreMul times.
+	/// </summary>
 	public void ClearMonster(int scoreMul)
 	{
+		Vector3 half = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+		Hurdle hurdle;
+		while ((hurdle = HurdleManager.Self.Hit(half, half)) != null)
+		{
+			hurdle.Hit(true);
+			for (int i = 0; i < scoreMul; i++)
+				hurdle.SetScore();
+		}
 	}
 
 	public void PlayAnimation(CharacterModel.TYPE type)

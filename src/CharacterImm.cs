@@ -52,8 +52,23 @@ public class CharacterImm : MonoBehaviour
 		mCharacter.Jump();
 	}
 
+	/// <summary>
+	/// A hurdle met: its damage comes off the candy time and play slows a moment; the runner shows
+	/// its hurt pose and is briefly invincible, or with no candy left dies the hurdle death.
+	/// </summary>
 	public virtual void SetDamage(Hurdle other)
 	{
+		mCharacter.Status.CandyTime -= other.mData.candytime_damage;
+		mCharacter.mSpeedControler.SetDamage();
+		mCharacter.PlayAnimation(CharacterModel.TYPE.RUN_DAMAGE);
+		if (mCharacter.Status.CandyTime <= 0f)
+		{
+			mCharacter.mDeadControler.SetDead(DeadControler.TYPE.DAMAGE);
+			mCharacter.BeginDead();
+			return;
+		}
+		mCharacter.PlayQueuedAnimation(CharacterModel.TYPE.RUN);
+		mCharacter.SetInvincible(1f, Color.white);
 	}
 
 	public virtual void BeginJetBubble(JetBubbleControler.TYPE type)

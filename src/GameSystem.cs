@@ -26,6 +26,7 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		string error = SysTable.Load();
 		if (!string.IsNullOrEmpty(error))
 			Debug.LogError(error);
+		CCShapeSet.Init();
 
 		// The boot scene's listener; CCSound.Init finds it and keeps it.
 		gameObject.AddComponent<AudioListener>();

@@ -620,7 +620,7 @@ public class Hurdle : Animatable
 	public void	ChangeToCoinShape ( )
 	{
 		string coinShape = mData.HurdleChangeCoin;
-		CCShape coin = CCShapeSet.Get (coinShape);
+		CCShape coin = CCShapeSet.TryGet (coinShape);
 		
 		if (coin != null) {
 			Vector3 p = gameObject.transform.position;
@@ -634,7 +634,7 @@ public class Hurdle : Animatable
 	public void	ChangeToCandyShape ( ){
 				
 		string coinShape = mData.HurdleChangeCandy;
-		CCShape coin = CCShapeSet.Get (coinShape);
+		CCShape coin = CCShapeSet.TryGet (coinShape);
 		
 		if (coin != null) {
 			

@@ -20,6 +20,8 @@ public class InGameManager : MonoBehaviour
 	private void Awake()
 	{
 		Self = this;
+		// A hurdle death of an earlier run stopped the background.
+		CCBackgroundSet.speed = 1f;
 		new HurdleManager();
 		new GameObject("FXManager").AddComponent<FXManager>();
 		new GameObject("ShapeSpawner").AddComponent<ShapeSpawner>();
