@@ -15,6 +15,8 @@ public class BackgroundTests : GameTest
 		new GameObject("GameSystem").AddComponent<GameSystem>();
 		new GameObject("InGameManager").AddComponent<InGameManager>();
 		Frames(1);
+		// No hurdle may slow play while the layers are measured against the level speed.
+		Character.Self.SetInvincible(1000f, Color.white);
 		set = CCBackgroundSet.Self;
 		hills = Layers("candy")[0];
 		trees = Layers("candy")[1];
