@@ -131,6 +131,7 @@ static class Program
 				runner.Distance, LevelViewer.Self.Speed, Time.timeScale, InGameManager.Self.Score, InGameManager.Self.IsOver ? " (run over)" : "");
 			sb.AppendFormat(", candy {0:0.#}, control {1}, runner at {2}, partner at {3}",
 				runner.Status.CandyTime, runner.Control, runner.Transform.position, runner.mCandymon.Transform.position);
+			sb.AppendFormat(", coins {0}, fever {1}/{2}{3}", InGameManager.Self.Coin, runner.mFeverControler.Gauge, FeverControler.MaxGauge, runner.mFeverControler.IsIng ? " on" : "");
 		}
 		else
 			LobbyCommands.Status(sb);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's account, loaded on first use from Resources/Data/Account.txt: "key=value" lines
-/// (Level, HighScore, PointUpLv, HighSavedTailers, Coin, Cash, SelectCharacter, SelectPartner) and
+/// (Level, HighScore, PointUpLv, FeverTimeUpLv, HighSavedTailers, Coin, Cash, SelectCharacter, SelectPartner) and
 /// repeated "character=id,level" and "partner=sid,level" lines.
 /// </summary>
 public class Account
@@ -34,6 +34,10 @@ public class Account
 	public int Level;
 	public long HighScore;
 	public int PointUpLv;
+	/// <summary>
+	/// The AVILITY level of the fever time.
+	/// </summary>
+	public int FeverTimeUpLv;
 	public int Coin;
 	public int Cash;
 	public Info MyInfo = new Info();
@@ -135,6 +139,7 @@ public class Account
 			case "Level":				int.TryParse(value, out Level);						break;
 			case "HighScore":			long.TryParse(value, out HighScore);				break;
 			case "PointUpLv":			int.TryParse(value, out PointUpLv);					break;
+			case "FeverTimeUpLv":		int.TryParse(value, out FeverTimeUpLv);				break;
 			case "HighSavedTailers":	int.TryParse(value, out MyInfo.HighSavedTailers);	break;
 			case "Coin":				int.TryParse(value, out Coin);						break;
 			case "Cash":				int.TryParse(value, out Cash);						break;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -61,6 +62,12 @@ public class Character : MonoBehaviour
 	public JellyBallControler mJellyBallControler;
 	public JumpControler mJumpControler;
 	public MagnetControler mMagnetControler;
+	public JetBubbleControler mJetBubbleControler;
+	public SwimControler mSwimControler;
+	public DiveControler mDiveControler;
+	public ShieldControler mShieldControler;
+	public SuperShieldControler mSuperShieldControler;
+	public TimeControler mRushControler;
 
 	public CharacterModel[] mModels;
 
@@ -87,6 +94,25 @@ public class Character : MonoBehaviour
 	private float mCandyTick;
 	private float mInvincibleTime;
 	private Blinker mBlinker = new Blinker();
+
+	/// <summary>
+	/// Flight heights and speed of the floating controls: winged flight between its bottom and top
+	/// (up while pressed), the jet bubble's and the jelly ball's heights.
+	/// </summary>
+	private const float WingBottom = 96f;
+	private const float WingTop = 480f;
+	private const float JetHeight = 240f;
+	private const float JellyBallHeight = 160f;
+	private const float FlySpeed = 480f;
+
+	private bool mIsPressed;
+	private float mShieldUnbeatablyTime;
+	private Vector3 mColliderCenter;
+
+	/// <summary>
+	/// Knocks hurdles away ahead of the runner while fever, rush, a jet bubble or a jelly ball runs.
+	/// </summary>
+	private GameObject mHurdleDestroyer;
 
 	public CONTROL Control
 	{
@@ -131,10 +157,33 @@ public class Character : MonoBehaviour
 
 		mSpeedControler = new SpeedControler(this);
 		mDeadControler = new DeadControler(this);
-		mFeverControler = new FeverControler();
-		mJellyBallControler = new JellyBallControler();
+		mFeverControler = new FeverControler(this);
+		mJellyBallControler = new JellyBallControler(this);
 		mJumpControler = new JumpControler(this);
 		mMagnetControler = new MagnetControler();
+		MakeModeControlers();
+	}
+
+	private void MakeModeControlers()
+	{
+		mJetBubbleControler = new JetBubbleControler(this);
+		mSwimControler = new SwimControler(this);
+		mDiveControler = new DiveControler(this);
+		mShieldControler = new ShieldControler(this);
+		mSuperShieldControler = new SuperShieldControler(this);
+		mRushControler = new TimeControler(this);
+		mColliderCenter = Collider.center;
+
+		// The destroyer takes its box from its collider where it wakes, at the origin, and then
+		// goes with the runner.
+		mHurdleDestroyer = new GameObject("HurdleDestroyer");
+		BoxCollider box = mHurdleDestroyer.AddComponent<BoxCollider>();
+		box.center = new Vector3(150f, 200f, 0f);
+		box.size = new Vector3(500f, 600f, 1f);
+		mHurdleDestroyer.AddComponent<HurdleDestroyer>();
+		mHurdleDestroyer.transform.parent = Transform;
+		mHurdleDestroyer.transform.localPosition = Vector3.zero;
+		mHurdleDestroyer.SetActive(false);
 	}
 
 	private void Update()
@@ -150,6 +199,7 @@ public class Character : MonoBehaviour
 		int barrierType;
 		GameObject hitObject;
 		GroundPosition = GroundManager.Self.GetGroundPosition(Transform.position, Collider.radius, out barrierType, out hitObject);
+		HitLayer = GroundManager.Self.GetLayer(Transform.position);
 
 		if (Input.GetMouseButtonDown(0))
 			mImm.MouseDown();
@@ -158,6 +208,9 @@ public class Character : MonoBehaviour
 			mImm.MouseUp();
 			mImm.MouseClick();
 		}
+
+		ProcessModes();
+		ProcessWater();
 
 		// Running off the edge of the ground starts a fall.
 		if (mControl == CONTROL.RUN && GroundPosition < Transform.position.y)
@@ -174,7 +227,7 @@ public class Character : MonoBehaviour
 		{
 			// A hurdle met hurts the runner; the runner's skill decides how.
 			Hurdle hurdle = HurdleManager.Self.Hit(Center, Collider.bounds.extents);
-			if (hurdle != null)
+			if (hurdle != null && !GuardHurdle(hurdle))
 			{
 				mImm.SetDamage(hurdle);
 				if (mDeadControler.IsIng)
@@ -344,37 +397,260 @@ public class Character : MonoBehaviour
 
 	public void DiveUp()
 	{
+		PlayAnimation("DIVE-UP", true);
 	}
 
 	public void DiveDown()
 	{
+		PlayAnimation("DIVE-DOWN", true);
 	}
 
+	/// <summary>
+	/// Swimming and diving, the runner lies along its capsule.
+	/// </summary>
 	public void SetDiveColliderBounds()
 	{
+		SetSwimColliderBounds();
 	}
 
+	/// <summary>
+	/// Control SWIM, from a jump or a dive.
+	/// </summary>
 	public void SetSwim()
 	{
+		mJumpControler.Stop();
+		mDiveControler.End();
+		ChangeControl(CONTROL.SWIM);
 	}
 
+	/// <summary>
+	/// The dive into the water.
+	/// </summary>
 	public void SwimDown()
 	{
+		PlayAnimation("SWIM-DOWN", false);
 	}
 
+	/// <summary>
+	/// Swimming at the surface.
+	/// </summary>
 	public void Swim()
 	{
+		ChangeControl(CONTROL.SWIM);
+		Transform.localRotation = Quaternion.identity;
+		PlayAnimation(CharacterModel.TYPE.SWIM);
 	}
 
 	public void SetSwimColliderBounds()
 	{
+		Collider.direction = 0;
+		Collider.center = new Vector3(0f, Collider.radius, 0f);
 	}
 
+	/// <summary>
+	/// The winged flight: up while pressed, down when not.
+	/// </summary>
 	public void SetWing()
 	{
+		BeginMode(CONTROL.WING);
+		PlayAnimation(CharacterModel.TYPE.FEVER);
 	}
 
+	/// <summary>
+	/// Dives into the water where the runner is.
+	/// </summary>
 	public void SetDive()
 	{
+		mSwimControler.SetDive();
+	}
+
+	/// <summary>
+	/// Everything that follows the runner: the partner first, then the tailers of the line.
+	/// </summary>
+	public List<Tailer> Followers()
+	{
+		List<Tailer> followers = new List<Tailer>();
+		if (mCandymon != null)
+			followers.Add(mCandymon);
+		return followers;
+	}
+
+	/// <summary>
+	/// At the jelly ball's end the line's tailers are shot in pairs into bubble tailers.
+	/// </summary>
+	public void ShootJellyBalls()
+	{
+	}
+
+	/// <summary>
+	/// The button is pressed (true) or let go: in water a press dives and a release rises, except
+	/// where the water ends; winged flight reads it each frame.
+	/// </summary>
+	public void Press(bool down)
+	{
+		mIsPressed = down;
+		if (mControl == CONTROL.SWIM && down && HitLayer != InWaterOutLayer)
+		{
+			ChangeControl(CONTROL.DIVE);
+			mDiveControler.Begin();
+			mDiveControler.Down();
+		}
+		else if (mControl == CONTROL.DIVE)
+		{
+			if (down)
+				mDiveControler.Down();
+			else
+				mDiveControler.Up();
+		}
+	}
+
+	/// <summary>
+	/// An ACTION item starts the mode its prefab names, for its Activitytime; its UnbeatablyTime
+	/// is the invincibility that goes with it (for the bubble shield, once the shield breaks). A jet
+	/// bubble or a jelly ball does not start while another floating mode runs.
+	/// </summary>
+	public void BeginItem(SysTable.ITEM item)
+	{
+		bool floating = mFeverControler.IsIng || mJetBubbleControler.IsIng || mJellyBallControler.IsIng;
+		switch (item.PrefabName)
+		{
+		case "item_magnet":
+			mMagnetControler.Begin(item.Activitytime);
+			break;
+		case "item_shield":
+			mShieldUnbeatablyTime = item.UnbeatablyTime;
+			mShieldControler.Begin(item.Activitytime);
+			break;
+		case "item_supershield":
+			mSuperShieldControler.Begin(item.Activitytime);
+			SetInvincible(item.UnbeatablyTime, Color.white);
+			break;
+		case "item_rush":
+			mSpeedControler.StartRush();
+			mRushControler.Begin(item.Activitytime, null, mSpeedControler.EndRush);
+			SetInvincible(item.UnbeatablyTime, Color.white);
+			break;
+		case "item_jetbubble":
+			if (!floating)
+				mJetBubbleControler.Begin(JetBubbleControler.TYPE.ITEM, item.Activitytime);
+			break;
+		case "item_jellyball":
+			if (!floating)
+				mJellyBallControler.Begin(item.Activitytime);
+			break;
+		}
+	}
+
+	/// <summary>
+	/// A mode takes the runner: out of the water and any jump, into its control.
+	/// </summary>
+	public void BeginMode(CONTROL control)
+	{
+		LeaveWater();
+		mJumpControler.Stop();
+		ChangeControl(control);
+	}
+
+	/// <summary>
+	/// The mode is over: if it still has the runner, it falls back to running.
+	/// </summary>
+	public void EndMode(CONTROL control)
+	{
+		if (mControl == control)
+			mJumpControler.BeginFall();
+	}
+
+	/// <summary>
+	/// The modes of items and fever, each frame: their timers, the shields, the magnet, the hurdle
+	/// destroyer, and the flight of the floating controls.
+	/// </summary>
+	private void ProcessModes()
+	{
+		mFeverControler.Process();
+		mJetBubbleControler.Process();
+		mJellyBallControler.Process();
+		mRushControler.Process();
+		mMagnetControler.Process();
+		mShieldControler.Process();
+		mSuperShieldControler.Process();
+		mHurdleDestroyer.SetActive(mFeverControler.IsIng || mRushControler.IsIng || mJetBubbleControler.IsIng || mJellyBallControler.IsIng);
+
+		if (mControl == CONTROL.WING)
+			FlyTo(mIsPressed ? WingTop : WingBottom);
+		else if (mControl == CONTROL.JET)
+			FlyTo(JetHeight);
+		else if (mControl == CONTROL.JELLYBALL)
+			FlyTo(JellyBallHeight);
+	}
+
+	private void FlyTo(float y)
+	{
+		Vector3 position = Transform.position;
+		float step = FlySpeed * Time.deltaTime;
+		position.y = Mathf.Abs(y - position.y) <= step ? y : position.y + Mathf.Sign(y - position.y) * step;
+		Transform.position = position;
+	}
+
+	/// <summary>
+	/// True when a mode takes the hurdle met instead of the runner: a mode that knocks hurdles away
+	/// knocks it away, and the bubble shield breaks on it, leaving the runner its invincibility.
+	/// </summary>
+	private bool GuardHurdle(Hurdle hurdle)
+	{
+		if (mHurdleDestroyer.activeSelf)
+		{
+			hurdle.Hit();
+			return true;
+		}
+		if (mShieldControler.IsIng)
+		{
+			mShieldControler.Hit();
+			SetInvincible(mShieldUnbeatablyTime, Color.white);
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Water: running or jumping into it dives in; then the runner swims at the surface, and dives
+	/// while pressed until it is back up; out of the water it falls back to running.
+	/// </summary>
+	private void ProcessWater()
+	{
+		bool inWater = HitLayer != GroundLayer;
+		if (mControl == CONTROL.SWIM || mControl == CONTROL.DIVE)
+		{
+			if (!inWater)
+			{
+				LeaveWater();
+				mJumpControler.BeginFall();
+			}
+			else if (mControl == CONTROL.SWIM)
+				mSwimControler.Process();
+			else
+			{
+				if (HitLayer == InWaterOutLayer)
+					mDiveControler.Up();
+				mDiveControler.Process();
+				if (mDiveControler.mState == DiveControler.STATE.UP && Transform.position.y >= GroundPosition)
+				{
+					mDiveControler.End();
+					Swim();
+				}
+			}
+		}
+		else if (inWater && (mControl == CONTROL.RUN || mControl == CONTROL.JUMP))
+			SetDive();
+	}
+
+	/// <summary>
+	/// Out of the water's controls: the dive trail stops and the runner stands upright again.
+	/// </summary>
+	private void LeaveWater()
+	{
+		mDiveControler.End();
+		Transform.localRotation = Quaternion.identity;
+		Collider.direction = 1;
+		Collider.center = mColliderCenter;
 	}
 }

@@ -36,12 +36,17 @@ public class CharacterImm : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// A press dives in water and climbs in winged flight; a release rises and sinks.
+	/// </summary>
 	public virtual void MouseDown()
 	{
+		mCharacter.Press(true);
 	}
 
 	public virtual void MouseUp()
 	{
+		mCharacter.Press(false);
 	}
 
 	/// <summary>
@@ -71,6 +76,9 @@ public class CharacterImm : MonoBehaviour
 		mCharacter.SetInvincible(1f, Color.white);
 	}
 
+	/// <summary>
+	/// A jet bubble has begun.
+	/// </summary>
 	public virtual void BeginJetBubble(JetBubbleControler.TYPE type)
 	{
 	}

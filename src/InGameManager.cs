@@ -13,6 +13,11 @@ public class InGameManager : MonoBehaviour
 	public int Score;
 
 	/// <summary>
+	/// Coins collected on the run.
+	/// </summary>
+	public int Coin;
+
+	/// <summary>
 	/// True once the run has ended.
 	/// </summary>
 	public bool IsOver;

@@ -1,10 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// Pooled collectible of the level.
+/// Pooled collectible of the level. While enabled, the runner collects it on touch: its ITEM row
+/// adds its points, coins, fever and candy, and an ACTION row starts the mode it names. Within the
+/// runner's magnet reach it flies to the runner, unless it is being dropped.
 /// </summary>
 public class Item : CCPoolable
 {
+	/// <summary>
+	/// Speed of an item the magnet pulls, in units a second.
+	/// </summary>
+	private const float PullSpeed = 960f;
+
+	/// <summary>
+	/// The ITEM row of this prefab.
+	/// </summary>
+	public int ID = 1;
+
 	public Transform Transform;
 
 	/// <summary>
@@ -16,6 +28,9 @@ public class Item : CCPoolable
 	/// Half extents of the pickup box.
 	/// </summary>
 	protected Vector3 Size;
+
+	private bool mIsDropping;
+	private bool mIsPulled;
 
 	/// <summary>
 	/// The pickup box is taken from the collider, if there is one.
@@ -31,8 +46,48 @@ public class Item : CCPoolable
 		}
 	}
 
+	public override void Spawn()
+	{
+		enabled = true;
+		mIsDropping = false;
+		mIsPulled = false;
+	}
+
+	/// <summary>
+	/// A drop still under way ends with the item.
+	/// </summary>
+	public override void Unspawn()
+	{
+		DropItem drop = GetComponent<DropItem>();
+		if (drop != null)
+			drop.enabled = false;
+	}
+
 	protected virtual void Update()
 	{
+		// A dying runner collects nothing.
+		Character runner = Character.Self;
+		if (runner.mDeadControler.IsIng)
+			return;
+
+		Vector3 center = Transform.position + CenterOffset;
+		if (!mIsDropping && (mIsPulled || Vector3.Distance(center, runner.Center) < runner.mMagnetControler.Reach))
+		{
+			// From now on it flies by itself, not with the level.
+			if (!mIsPulled)
+			{
+				mIsPulled = true;
+				LevelViewer.Self.MakeUnmanaged(gameObject);
+			}
+			Vector3 way = runner.Center - center;
+			way.z = 0f;
+			float step = PullSpeed * Time.deltaTime;
+			Transform.position += way.magnitude <= step ? way : way.normalized * step;
+			center = Transform.position + CenterOffset;
+		}
+
+		if (runner.Hit(center, Size))
+			Hit();
 	}
 
 	/// <summary>
@@ -40,13 +95,24 @@ public class Item : CCPoolable
 	/// </summary>
 	public virtual void Hit()
 	{
+		SysTable.ITEM row = SysTable.Get<SysTable.ITEM>(ID);
+		Character runner = Character.Self;
+		InGameManager.Self.Score += row.Point;
+		InGameManager.Self.Coin += row.Coin;
+		runner.Status.CandyTime += row.CandyPowerCount;
+		runner.mFeverControler.AddGauge(row.FeverCount);
+		if (row.Type == SysTable.ITEM.TYPE.ACTION)
+			runner.BeginItem(row);
+		CCSys.Unspawn(gameObject);
 	}
 
 	/// <summary>
-	/// True when a scatter drop starts, false when it settles.
+	/// True when a scatter drop starts, false when it settles; the magnet leaves a dropping item
+	/// alone.
 	/// </summary>
 	public void Drop(bool dropping)
 	{
+		mIsDropping = dropping;
 	}
 
 	/// <summary>
@@ -54,5 +120,6 @@ public class Item : CCPoolable
 	/// </summary>
 	public void SetDropFX()
 	{
+		FXManager.Instance.Play("fx/item_drop", Transform.position);
 	}
 }

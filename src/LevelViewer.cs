@@ -11,6 +11,7 @@ using System.IO;
 /// an object at x shows at screen x = x - viewerPosition):
 ///   level,x,timeScale[,bg]     a level starts at x; bg names the background it fades to
 ///   ground,x1,x2               ground from x1 to x2, a gap elsewhere
+///   water,x1,x2                water from x1 to x2
 ///   obj,x,y,prefab             a pooled object spawned at x, y
 /// </summary>
 public class LevelViewer : MonoBehaviour
@@ -77,6 +78,9 @@ public class LevelViewer : MonoBehaviour
 				break;
 			case "ground":
 				GroundManager.Self.AddGround(x, value);
+				break;
+			case "water":
+				GroundManager.Self.AddWater(x, value);
 				break;
 			case "obj":
 				mObjects.Add(new Entry { x = x, y = value, prefab = values[3] });
