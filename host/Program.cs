@@ -132,6 +132,11 @@ static class Program
 			sb.AppendFormat(", candy {0:0.#}, control {1}, runner at {2}, partner at {3}",
 				runner.Status.CandyTime, runner.Control, runner.Transform.position, runner.mCandymon.Transform.position);
 			sb.AppendFormat(", coins {0}, fever {1}/{2}{3}", InGameManager.Self.Coin, runner.mFeverControler.Gauge, FeverControler.MaxGauge, runner.mFeverControler.IsIng ? " on" : "");
+			Spine.Animation clip = runner.mModels[0].mAnimation.state.GetAnimation(0);
+			int hurdles = 0;
+			foreach (CCPool pool in CCSys.pools.Values)
+				pool.ForEach(go => hurdles += go.GetComponent<Hurdle>() != null ? 1 : 0, true);
+			sb.AppendFormat(", skill {0}, clip {1}, magnet reach {2:0}, hurdles out {3}", runner.mImm.GetType().Name, clip == null ? "none" : clip.Name, runner.mMagnetControler.Reach, hurdles);
 		}
 		else
 			LobbyCommands.Status(sb);
@@ -200,6 +205,12 @@ static class Program
 		UISlider slider = t.GetComponent<UISlider>();
 		if (slider != null)
 			sb.AppendFormat(" slider {0:0.00}", slider.sliderValue);
+		tk2dSpineAnimation spine = t.GetComponent<tk2dSpineAnimation>();
+		if (spine != null && spine.state != null && spine.state.GetAnimation(0) != null)
+			sb.AppendFormat(" clip \"{0}\"", spine.state.GetAnimation(0).Name);
+		ParticleSystem particles = t.GetComponent<ParticleSystem>();
+		if (particles != null)
+			sb.Append(particles.isPlaying ? " particles playing" : " particles stopped");
 		Console.WriteLine(sb.ToString());
 		for (int i = 0; i < t.childCount; i++)
 			Show(t.GetChild(i), depth + 1);

@@ -76,7 +76,11 @@ public class InGameManager : MonoBehaviour
 		model.transform.parent = go.transform;
 		model.transform.localPosition = Vector3.zero;
 		character.mModels = new CharacterModel[] { model.GetComponent<CharacterModel>() };
-		character.mImm = go.AddComponent<CharacterImm>();
+		// The runner's own skill is the class its model is named after; the plain hooks otherwise.
+		Type imm = Type.GetType(row.ModelName);
+		if (imm == null || !imm.IsSubclassOf(typeof(CharacterImm)))
+			imm = typeof(CharacterImm);
+		character.mImm = (CharacterImm)go.AddComponent(imm);
 		character.PlayAnimation(CharacterModel.TYPE.RUN);
 		character.mImm.StartGame();
 	}

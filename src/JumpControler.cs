@@ -54,6 +54,9 @@ public class JumpControler
 
 	public void Process()
 	{
+		// Another control that took the runner (a skill) has ended the jump.
+		if (mCharacter.Control != Character.CONTROL.JUMP)
+			mIsIng = false;
 		if (!mIsIng)
 			return;
 

@@ -28,6 +28,11 @@ public class character_valkyrie : CharacterImm
 
     private TargetMoveControler mSkillMoveControler;
 
+    // The runner's own capsule, put back by ClearSkill.
+    private Vector3 mColliderCenter;
+    private float mColliderRadius;
+    private float mColliderHeight;
+
     public override void Awake()
     {
         base.Awake();
@@ -51,6 +56,9 @@ public class character_valkyrie : CharacterImm
         mSkillFx.transform.localRotation = new Quaternion(0.7071068f, -0.0000000098351980f, -0.7071068f, 0.00000005198205f);
 
         mSkillMoveControler = new TargetMoveControler();
+        mColliderCenter = mCharacter.Collider.center;
+        mColliderRadius = mCharacter.Collider.radius;
+        mColliderHeight = mCharacter.Collider.height;
     }
 
     public override void Start()
@@ -78,7 +86,7 @@ public class character_valkyrie : CharacterImm
         }
 
         mSkileTimer.Reset();
-        mUseSkill = false;
+        ClearSkill();
         mCharacter.ClearMonster(1);
         mCharacter.SetInvincible(2f, Color.white, 0.2f);
     }
@@ -111,7 +119,7 @@ public class character_valkyrie : CharacterImm
             mSkillState = SKILL_STATE.DOCKING;
 
             // A larger capsule collider while flying, so hurdles are hit and broken over a wider
-            // area.
+            // area, until ClearSkill.
             mCharacter.Collider.direction = 1;
             mCharacter.Collider.center = new Vector3(-7f, 55f, 0f);
             mCharacter.Collider.radius = 117f;
@@ -140,7 +148,7 @@ public class character_valkyrie : CharacterImm
                     {
                         mSkillState = SKILL_STATE.EXIT;
                         mSkileTimer.Reset();
-                        mUseSkill = false;
+                        ClearSkill();
                         mCharacter.ClearMonster(1);
                         mCharacter.SetInvincible(2f, Color.white, 0.2f);
 
@@ -316,6 +324,13 @@ public class character_valkyrie : CharacterImm
 
     private void ClearSkill()
     {
+        if (mUseSkill)
+        {
+            mCharacter.Collider.direction = 1;
+            mCharacter.Collider.center = mColliderCenter;
+            mCharacter.Collider.radius = mColliderRadius;
+            mCharacter.Collider.height = mColliderHeight;
+        }
         mUseSkill = false;
         mSkillFx.Stop();
     }

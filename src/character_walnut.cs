@@ -40,18 +40,19 @@ public class character_walnut : CharacterImm
     }
 
     /// <summary>
-    /// Each bullet gets a higher jump power, so the volley fans out into a spread.
+    /// Each bullet gets a higher jump power, so the volley fans out into a spread. They are set
+    /// after Reset, whose drop picks a random jump power and speed; the speed eases to the drop's.
     /// </summary>
     public void Shot(Vector3 pos, float jumpPower)
 	{
         SkillBullet bullet = CCSys.Spawn<SkillBullet>("skill_item_bullet", pos);
         bullet.transform.position = pos;
+        bullet.Reset();
         bullet.mDropItem.mDirection = 1f;
         bullet.mDropItem.mLimitY = 95f;
         bullet.mDropItem.mUseBounce = true;
         bullet.mDropItem.mJumpPowor = jumpPower;
         bullet.mDropItem.mMovingScale = UnityEngine.Random.RandomRange(1.1f, 1.2f);
-        bullet.Reset();
 	}
 
     /// <summary>
