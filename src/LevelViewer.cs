@@ -1,4 +1,6 @@
 using UnityEngine;
+using Holoville.HOTween;
+using Holoville.HOTween.Plugins;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -13,6 +15,7 @@ using System.IO;
 ///   ground,x1,x2               ground from x1 to x2, a gap elsewhere
 ///   water,x1,x2                water from x1 to x2
 ///   obj,x,y,prefab             a pooled object spawned at x, y
+///   note,x,y,prefab            a skill note spawned at x, y that flies in before it is the level's
 /// </summary>
 public class LevelViewer : MonoBehaviour
 {
@@ -45,6 +48,7 @@ public class LevelViewer : MonoBehaviour
 		public float x;
 		public float y;
 		public string prefab; // for a level: the background it names
+		public bool note;
 	}
 
 	private List<GameObject> mManagedObjects = new List<GameObject>();
@@ -83,7 +87,8 @@ public class LevelViewer : MonoBehaviour
 				GroundManager.Self.AddWater(x, value);
 				break;
 			case "obj":
-				mObjects.Add(new Entry { x = x, y = value, prefab = values[3] });
+			case "note":
+				mObjects.Add(new Entry { x = x, y = value, prefab = values[3], note = values[0] == "note" });
 				break;
 			}
 		}
@@ -129,8 +134,24 @@ public class LevelViewer : MonoBehaviour
 		{
 			Entry entry = mObjects[mNextObject++];
 			GameObject go = CCSys.Spawn(entry.prefab, new Vector3(entry.x - viewerPosition, entry.y, 0f));
-			MakeManaged(go);
+			if (entry.note)
+				Launch(go);
+			else
+				MakeManaged(go);
 		}
+	}
+
+	/// <summary>
+	/// A skill note flies in a second on a curve down to the ground just ahead of the runner,
+	/// bursting the hurdles it meets; its MoveEnd then makes it the level's, to be collected.
+	/// </summary>
+	private void Launch(GameObject note)
+	{
+		Vector3 p = note.transform.position;
+		Vector3[] path = { p, new Vector3(p.x - 330f, p.y + 120f, p.z), new Vector3(300f, GroundManager.GroundY + 32f, p.z) };
+		HOTween.To(note.transform, 1f, new TweenParms()
+			.Prop("position", new PlugVector3Path(path, PathType.Curved))
+			.OnComplete(note, "MoveEnd", null, SendMessageOptions.RequireReceiver));
 	}
 
 	/// <summary>

@@ -160,4 +160,30 @@ public class SkillTests : GameTest
 		Assert.Equal(candy - 10f, runner.Status.CandyTime);
 		Assert.True(runner.IsInvincible);
 	}
+
+	[Fact]
+	public void SkillNoteFliesInBurstingAHurdleAndIsThenCollected()
+	{
+		Run(1);
+		LevelViewer.Self.Speed = LevelViewer.FullSpeed;
+		runner.SetInvincible(1000f, Color.white);
+		FramesUntil(() => Actives("skill_note").Count > 0, 8f);
+		SkillNote note = Actives("skill_note")[0].GetComponent<SkillNote>();
+		Hurdle hurdle = Actives("hurdle_02")[0].GetComponent<Hurdle>();
+		note.Hit();
+		Assert.True(note.gameObject.activeSelf);
+		int score = InGameManager.Self.Score;
+		for (int i = 0; i < 60 && hurdle.gameObject.activeSelf; i++)
+		{
+			score = InGameManager.Self.Score;
+			Frames(1);
+		}
+		Assert.False(hurdle.gameObject.activeSelf);
+		Assert.Equal(score + hurdle.mData.PointBroken, InGameManager.Self.Score);
+		Assert.Contains("hurdle_pang", Log.ToString());
+
+		FramesUntil(() => !note.gameObject.activeSelf, 2f);
+		Assert.False(note.gameObject.activeSelf);
+		Assert.True(runner.Hit(note.transform.position, Vector3.one * 16f));
+	}
 }
