@@ -132,10 +132,39 @@ static class Program
 			sb.AppendFormat(", candy {0:0.#}, control {1}, runner at {2}, partner at {3}",
 				runner.Status.CandyTime, runner.Control, runner.Transform.position, runner.mCandymon.Transform.position);
 			sb.AppendFormat(", coins {0}, fever {1}/{2}{3}", InGameManager.Self.Coin, runner.mFeverControler.Gauge, FeverControler.MaxGauge, runner.mFeverControler.IsIng ? " on" : "");
+			PartnerSkill(sb, runner.mCandymon);
 		}
 		else
 			LobbyCommands.Status(sb);
 		Console.WriteLine(sb.ToString());
+	}
+
+	/// <summary>The hurdles and items out on the level, and the partner's skill parts at work: its active
+	/// boxes and effects, and its live particle effects.</summary>
+	static void PartnerSkill(StringBuilder sb, Candymon partner)
+	{
+		int hurdles = 0, items = 0;
+		foreach (CCPool pool in CCSys.pools.Values)
+		{
+			foreach (GameObject go in pool.all)
+			{
+				if (go != null && go.activeInHierarchy && go.GetComponent<Hurdle>() != null)
+					hurdles++;
+				else if (go != null && go.activeInHierarchy && go.GetComponent<Item>() != null)
+					items++;
+			}
+		}
+		sb.AppendFormat(", out {0} hurdles {1} items", hurdles, items);
+		StringBuilder parts = new StringBuilder();
+		for (int i = 0; i < partner.transform.childCount; i++)
+		{
+			Transform child = partner.transform.GetChild(i);
+			ParticleSystem fx = child.GetComponent<ParticleSystem>();
+			if (child.gameObject.activeSelf && child.gameObject != partner.Model.gameObject && (fx == null || fx.IsAlive()))
+				parts.Append(' ').Append(child.name);
+		}
+		if (parts.Length > 0)
+			sb.Append(", partner skill:").Append(parts);
 	}
 
 	/// <summary>The mouse button as a touch, held or released from the next frame on.</summary>

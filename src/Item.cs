@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,11 +14,21 @@ public class Item : CCPoolable
 	private const float PullSpeed = 960f;
 
 	/// <summary>
+	/// The items out of their pools, for the partner's PointUpgrader.
+	/// </summary>
+	public static List<Item> Spawned = new List<Item>();
+
+	/// <summary>
 	/// The ITEM row of this prefab.
 	/// </summary>
 	public int ID = 1;
 
 	public Transform Transform;
+
+	/// <summary>
+	/// Raised by a PointUpgrader: collected, the item gives its points twice.
+	/// </summary>
+	public bool PointUp;
 
 	/// <summary>
 	/// Centre of the pickup box, from the position.
@@ -51,6 +62,8 @@ public class Item : CCPoolable
 		enabled = true;
 		mIsDropping = false;
 		mIsPulled = false;
+		PointUp = false;
+		Spawned.Add(this);
 	}
 
 	/// <summary>
@@ -58,6 +71,7 @@ public class Item : CCPoolable
 	/// </summary>
 	public override void Unspawn()
 	{
+		Spawned.Remove(this);
 		DropItem drop = GetComponent<DropItem>();
 		if (drop != null)
 			drop.enabled = false;
@@ -91,13 +105,22 @@ public class Item : CCPoolable
 	}
 
 	/// <summary>
+	/// Overlap of the pickup box with the box at center with half extents size.
+	/// </summary>
+	public bool Overlaps(Vector3 center, Vector3 size)
+	{
+		Vector3 myCenter = Transform.position + CenterOffset;
+		return Helper.Contains(myCenter - Size, myCenter + Size, center, size);
+	}
+
+	/// <summary>
 	/// Collected by the runner.
 	/// </summary>
 	public virtual void Hit()
 	{
 		SysTable.ITEM row = SysTable.Get<SysTable.ITEM>(ID);
 		Character runner = Character.Self;
-		InGameManager.Self.Score += row.Point;
+		InGameManager.Self.Score += PointUp ? row.Point * 2 : row.Point;
 		InGameManager.Self.Coin += row.Coin;
 		runner.Status.CandyTime += row.CandyPowerCount;
 		runner.mFeverControler.AddGauge(row.FeverCount);

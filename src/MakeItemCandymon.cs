@@ -60,8 +60,10 @@ public class MakeItemCandymon : Candymon
 		}
 		else
 		{
+			// Distance keeps in step with the runner, so the actions are used on the flight back.
 			// Only x of the return point tracks the runner; y keeps the height captured when the
 			// skill began.
+			Distance = Character.Self.Distance - offset.x;
 			mReturnPosition.x = Character.Self.Transform.position.x - offset.x;
 		}
 	}

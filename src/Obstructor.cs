@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// An obstructor event of the run; Self is null while none is active.
+/// An obstructor event of the run; Self is null while none is on the run (a destroyed one compares
+/// equal to null). The item maker's timer stands still while there is one.
 /// </summary>
 public class Obstructor : MonoBehaviour
 {
