@@ -1,6 +1,7 @@
 // The host: plays the engine's part for the game. It builds the scene's root objects, steps
 // frames of 1/60 s and feeds input, reading one command a line from standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using System.Threading;
@@ -77,6 +78,10 @@ static class Program
 				case "status":
 					Status(scene);
 					break;
+				case "followers":
+					Followers(argument);
+					Engine.Step(Frame);
+					break;
 				case "pick":
 					LobbyCommands.Pick(argument);
 					Engine.Step(Frame);
@@ -131,10 +136,38 @@ static class Program
 				runner.Distance, LevelViewer.Self.Speed, Time.timeScale, InGameManager.Self.Score, InGameManager.Self.IsOver ? " (run over)" : "");
 			sb.AppendFormat(", candy {0:0.#}, control {1}, runner at {2}, partner at {3}",
 				runner.Status.CandyTime, runner.Control, runner.Transform.position, runner.mCandymon.Transform.position);
+			List<Tailer> line = runner.Followers();
+			line.Remove(runner.mCandymon);
+			sb.AppendFormat(", tailers {0}:", line.Count);
+			foreach (Tailer tailer in line)
+				sb.AppendFormat(" {0} at {1}", tailer.name, tailer.Transform.position);
+			sb.AppendFormat(", saved {0}", InGameManager.Self.SavedTailers);
 		}
 		else
 			LobbyCommands.Status(sb);
 		Console.WriteLine(sb.ToString());
+	}
+
+	/// <summary>Calls the followers as the fever, jet bubble and jelly ball modes do at their start and end
+	/// (feverin, feverout, jetout, jetin, jellyin, jellyout; the jelly ball's end first shoots the tailers in pairs).</summary>
+	static void Followers(string mode)
+	{
+		Character runner = Character.Self;
+		if (mode == "jellyout")
+			runner.ShootJellyBalls();
+		foreach (Tailer f in runner.Followers())
+		{
+			switch (mode)
+			{
+				case "feverin": f.FeverIn(); break;
+				case "feverout": f.FeverOut(); break;
+				case "jetout": f.JetBubbleOut(); break;
+				case "jetin": f.JetBubbleIn(); break;
+				case "jellyin": f.JellyBallIn(); break;
+				case "jellyout": f.JellyBallOut(); break;
+				default: Console.WriteLine("unknown mode: " + mode); return;
+			}
+		}
 	}
 
 	/// <summary>The mouse button as a touch, held or released from the next frame on.</summary>

@@ -78,12 +78,13 @@ public class BodyguardTailer : Tailer
 
                 float time = mData.SkillValue - mElapsedTime.ElapsedTime;
                 // The effect starts blinking during the last 2 s. The IsIng check keeps it from
-                // being restarted every frame.
+                // being restarted every frame; Process runs the blink.
                 if (time < 2f && mFxBlinker.IsIng == false)
                 {
                     mFxBlinker.BeginAlpha(mFX.GetComponent<tk2dSpineSkeleton>(), time,
                         0.2f, 1f, null);
                 }
+                mFxBlinker.Process();
 
                 if (time <= 0f)
                 {

@@ -7,7 +7,7 @@ using Holoville.HOTween;
 /// </summary>
 public class BubbleTailer : Tailer
 {
-    private State mState;
+    private State mState = State.NONE;
     private enum State
     {
         SHOT,

@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -88,6 +90,17 @@ public class Character : MonoBehaviour
 	private float mInvincibleTime;
 	private Blinker mBlinker = new Blinker();
 
+	/// <summary>
+	/// The tailers following the runner, in the order of their slots.
+	/// </summary>
+	private List<Tailer> mLine = new List<Tailer>();
+
+	/// <summary>
+	/// The tailers flying to the goal once the runner has reached it.
+	/// </summary>
+	private List<Tailer> mSaved = new List<Tailer>();
+	private bool mGoalReached;
+
 	public CONTROL Control
 	{
 		get { return mControl; }
@@ -145,6 +158,9 @@ public class Character : MonoBehaviour
 			mDeadControler.Process();
 			return;
 		}
+		// The run has ended at the goal.
+		if (InGameManager.Self.IsOver)
+			return;
 
 		Distance = LevelViewer.Self.viewerPosition;
 		int barrierType;
@@ -197,6 +213,12 @@ public class Character : MonoBehaviour
 		}
 
 		Follow(mCandymon, new Vector3(80f, 0f, 1f));
+		for (int i = 0; i < mLine.Count; i++)
+			Follow(mLine[i], TailerSlot(i));
+		// A skill tailer that found no room takes the slot after the line until it floats away.
+		if (SkillTailer != null && !SkillTailer.Added)
+			Follow(SkillTailer, TailerSlot(mLine.Count));
+		CheckGoal();
 	}
 
 	/// <summary>
@@ -244,8 +266,131 @@ public class Character : MonoBehaviour
 		return Helper.Contains(bounds.center - bounds.extents, bounds.center + bounds.extents, center, halfSize);
 	}
 
+	/// <summary>
+	/// Everything following the runner: the partner first, then the tailers of the line. The modes
+	/// that act on the followers (fever, jet bubble, jelly ball) go through it.
+	/// </summary>
+	public List<Tailer> Followers()
+	{
+		List<Tailer> followers = new List<Tailer>();
+		if (mCandymon != null)
+			followers.Add(mCandymon);
+		followers.AddRange(mLine);
+		return followers;
+	}
+
+	/// <summary>
+	/// Slot i of the line, as SetOffset takes it: 30 apart behind the partner's 80, each one deeper.
+	/// </summary>
+	private static Vector3 TailerSlot(int i)
+	{
+		return new Vector3(110f + 30f * i, 0f, 2f + i);
+	}
+
+	/// <summary>
+	/// The tailers in the line, a bubble counting the two it carries.
+	/// </summary>
+	private int LineCount()
+	{
+		int count = 0;
+		for (int i = 0; i < mLine.Count; i++)
+			count += mLine[i].Count;
+		return count;
+	}
+
+	/// <summary>
+	/// A tailer touched by the runner joins the line while the line has room (the CHARACTER row's
+	/// TailCount) and flies to its slot; with no room it flies to the slot after the line, then
+	/// floats away.
+	/// </summary>
 	public void HitTailer(Tailer tailer)
 	{
+		Vector3 slot = TailerSlot(mLine.Count);
+		tailer.Added = LineCount() + tailer.Count <= Data.Data.TailCount;
+		if (tailer.Added)
+			mLine.Add(tailer);
+		// Hit takes the place from the runner, the slot the distance behind it.
+		tailer.Hit(new Vector3(-slot.x, slot.y, slot.z));
+	}
+
+	/// <summary>
+	/// The runner is hurt: the line drops its tailers, which land and float to be caught again.
+	/// </summary>
+	public void DropTailers()
+	{
+		for (int i = 0; i < mLine.Count; i++)
+		{
+			mLine[i].Added = false;
+			mLine[i].Drop();
+		}
+		mLine.Clear();
+	}
+
+	/// <summary>
+	/// At the jelly ball's end the single tailers of the line are shot in pairs into a BubbleTailer,
+	/// which takes the first one's slot and follows as one tailer counting 2.
+	/// </summary>
+	public void ShootJellyBalls()
+	{
+		List<Tailer> singles = mLine.FindAll(t => t.Count == 1);
+		for (int i = 0; i + 1 < singles.Count; i += 2)
+		{
+			Vector3 position = Transform.position + new Vector3(-30f * i, 120f, 1f);
+			BubbleTailer bubble = CCSys.Spawn<BubbleTailer>("tailer_bubble", position);
+			mLine[mLine.IndexOf(singles[i])] = bubble;
+			mLine.Remove(singles[i + 1]);
+			bubble.Shot(position, singles[i], singles[i + 1]);
+		}
+	}
+
+	/// <summary>
+	/// The level's goal on screen, scrolling with the level.
+	/// </summary>
+	private Vector3 GoalPosition()
+	{
+		return new Vector3(LevelViewer.Self.GoalX - LevelViewer.Self.viewerPosition, GroundManager.GroundY, 1f);
+	}
+
+	/// <summary>
+	/// Reaching the level's goal, the tailers of the line fly to it and are saved (a bubble bursts and
+	/// its two fly on); the run ends a second later, when they are there.
+	/// </summary>
+	private void CheckGoal()
+	{
+		if (mGoalReached)
+		{
+			for (int i = 0; i < mSaved.Count; i++)
+				mSaved[i].SetGoalPosition(GoalPosition());
+			return;
+		}
+		if (GoalPosition().x > Transform.position.x)
+			return;
+
+		mGoalReached = true;
+		for (int i = 0; i < mLine.Count; i++)
+		{
+			InGameManager.Self.SavedTailers += mLine[i].Count;
+			BubbleTailer bubble = mLine[i] as BubbleTailer;
+			if (bubble != null)
+			{
+				mSaved.AddRange(bubble.mTailers);
+				bubble.GoalHit();
+			}
+			else
+				mSaved.Add(mLine[i]);
+		}
+		mLine.Clear();
+		for (int i = 0; i < mSaved.Count; i++)
+			mSaved[i].HitGoal(GoalPosition());
+		Debug.Log(string.Format("Goal: {0} tailers saved", InGameManager.Self.SavedTailers));
+		StartCoroutine(EndAtGoal());
+	}
+
+	private IEnumerator EndAtGoal()
+	{
+		yield return new WaitForSeconds(1f);
+		if (!mDeadControler.IsIng)
+			InGameManager.Self.EndRun();
 	}
 
 	/// <summary>

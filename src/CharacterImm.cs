@@ -53,11 +53,13 @@ public class CharacterImm : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A hurdle met: its damage comes off the candy time and play slows a moment; the runner shows
-	/// its hurt pose and is briefly invincible, or with no candy left dies the hurdle death.
+	/// A hurdle met: the line drops its tailers, the damage comes off the candy time and play slows a
+	/// moment; the runner shows its hurt pose and is briefly invincible, or with no candy left dies
+	/// the hurdle death.
 	/// </summary>
 	public virtual void SetDamage(Hurdle other)
 	{
+		mCharacter.DropTailers();
 		mCharacter.Status.CandyTime -= other.mData.candytime_damage;
 		mCharacter.mSpeedControler.SetDamage();
 		mCharacter.PlayAnimation(CharacterModel.TYPE.RUN_DAMAGE);

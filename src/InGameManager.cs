@@ -13,6 +13,11 @@ public class InGameManager : MonoBehaviour
 	public int Score;
 
 	/// <summary>
+	/// The tailers brought to the goal.
+	/// </summary>
+	public int SavedTailers;
+
+	/// <summary>
 	/// True once the run has ended.
 	/// </summary>
 	public bool IsOver;
@@ -32,6 +37,8 @@ public class InGameManager : MonoBehaviour
 		Instantiate(Resources.Load("UI/HUD"));
 		MakeCharacter();
 		MakeCandymon();
+		// The path the tailers waiting in their bubbles bob along.
+		Instantiate(Resources.Load("Levels/TailerStay0"));
 		new GameObject("LevelViewer").AddComponent<LevelViewer>();
 	}
 
@@ -106,12 +113,14 @@ public class InGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The runner's death has ended the run.
+	/// The runner's death or the goal has ended the run; the account keeps the most tailers saved.
 	/// </summary>
 	public void EndRun()
 	{
 		IsOver = true;
 		LevelViewer.Self.Speed = 0f;
-		Debug.Log(string.Format("Run over: score {0}, distance {1:0}", Score, Character.Self.Distance));
+		Account.Info info = Account.Instance.MyInfo;
+		info.HighSavedTailers = Math.Max(info.HighSavedTailers, SavedTailers);
+		Debug.Log(string.Format("Run over: score {0}, distance {1:0}, tailers saved {2} (best {3})", Score, Character.Self.Distance, SavedTailers, info.HighSavedTailers));
 	}
 }

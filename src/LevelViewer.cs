@@ -12,6 +12,7 @@ using System.IO;
 ///   level,x,timeScale[,bg]     a level starts at x; bg names the background it fades to
 ///   ground,x1,x2               ground from x1 to x2, a gap elsewhere
 ///   obj,x,y,prefab             a pooled object spawned at x, y
+///   goal,x                     the goal: the runner reaching it saves the tailers following
 /// </summary>
 public class LevelViewer : MonoBehaviour
 {
@@ -38,6 +39,11 @@ public class LevelViewer : MonoBehaviour
 	/// Distance scrolled in the last frame.
 	/// </summary>
 	public float lastMoveStep;
+
+	/// <summary>
+	/// The goal's distance along the level; none when the level data names none.
+	/// </summary>
+	public float GoalX = float.MaxValue;
 
 	private class Entry
 	{
@@ -66,10 +72,10 @@ public class LevelViewer : MonoBehaviour
 		while ((line = reader.ReadLine()) != null)
 		{
 			string[] values = line.Split(',');
-			if (values.Length < 3)
+			if (values.Length < 2)
 				continue;
 			float x = float.Parse(values[1], CultureInfo.InvariantCulture);
-			float value = float.Parse(values[2], CultureInfo.InvariantCulture);
+			float value = values.Length > 2 ? float.Parse(values[2], CultureInfo.InvariantCulture) : 0f;
 			switch (values[0])
 			{
 			case "level":
@@ -80,6 +86,9 @@ public class LevelViewer : MonoBehaviour
 				break;
 			case "obj":
 				mObjects.Add(new Entry { x = x, y = value, prefab = values[3] });
+				break;
+			case "goal":
+				GoalX = x;
 				break;
 			}
 		}

@@ -117,8 +117,10 @@ public class Tailer : Animatable {
     }
 
     public void JetBubbleIn() {
+        // Read before Stop, which ends the in-out move too.
+        bool isOut = mJellyBallInOutControler.IsIng;
         Stop();
-        if (mJellyBallInOutControler.IsIng) {
+        if (isOut) {
             // Retargets the running in-out move to the tailer's slot beside the runner and sends
             // it back in.
             mJellyBallInOutControler.OriginalPosition =
@@ -137,8 +139,9 @@ public class Tailer : Animatable {
     }
 
     public void JellyBallOut() {
+        bool isOut = mJellyBallInOutControler.IsIng;
         Stop();
-        if (mJellyBallInOutControler.IsIng) {
+        if (isOut) {
             mJellyBallInOutControler.OriginalPosition =
                 Character.Self.Transform.position + mOffset;
             mJellyBallInOutControler.In();
@@ -184,7 +187,7 @@ public class Tailer : Animatable {
         CTAction prev = null;
         // Leaves the list as is when it is empty, or when all actions are already passed, since
         // the break is reached only at a later action.
-        while (mActions.Count > 0) {
+        while (index < mActions.Count) {
             CTAction action = mActions[index];
             if (action.DISTANCE > Distance) {
                 if (prev != null) {

@@ -152,9 +152,9 @@ public class WoodchipTailer : Tailer {
     }
 
     public override void HitGoal(Vector3 position) {
+        Stop();
         base.HitGoal(position);
         mSkillMoveControler.Stop();
         mState = State.NONE;
-        Stop();
     }
 }
