@@ -170,7 +170,9 @@ public class TailerTests : GameTest
 		Assert.Equal(-300f, second.Transform.position.x, 1);
 		foreach (Tailer f in runner.Followers())
 			f.JetBubbleIn();
-		Wait(1.1f);
+		Wait(0.5f);
+		Assert.InRange(second.Transform.position.x, -250f, 0f);
+		Wait(0.6f);
 		Assert.Equal(60f, second.Transform.position.x, 1);
 		Assert.Equal(new[] { first, second }, Line());
 	}
@@ -219,18 +221,19 @@ public class TailerTests : GameTest
 		Catch<Tailer>("tailer_normal");
 		Wait(3f);
 
+		// 100 units ahead of the runner: reached in 0.31 s; the flight takes 1 s.
 		LevelViewer.Self.GoalX = LevelViewer.Self.viewerPosition + 300f;
 		Wait(0.4f);
 		Assert.Contains("Goal: 4 tailers saved", Log.ToString());
 		Assert.Empty(Line());
-		Vector3 start = woodchip.Transform.position;
+		Vector3 goal = new Vector3(LevelViewer.Self.GoalX - LevelViewer.Self.viewerPosition, 96f, 1f);
+		Assert.True(Vector3.Distance(goal, woodchip.Transform.position) > 50f);
 
 		Wait(1f);
 		Assert.True(InGameManager.Self.IsOver);
 		Assert.Contains("tailers saved 4 (best 4)", Log.ToString());
 		Assert.Equal(System.Math.Max(best, 4), Account.Instance.MyInfo.HighSavedTailers);
-		Vector3 goal = new Vector3(LevelViewer.Self.GoalX - LevelViewer.Self.viewerPosition, 96f, 1f);
-		Assert.NotEqual(start, woodchip.Transform.position);
+		goal = new Vector3(LevelViewer.Self.GoalX - LevelViewer.Self.viewerPosition, 96f, 1f);
 		Assert.True(Vector3.Distance(goal, woodchip.Transform.position) < 10f);
 		Account.Instance.MyInfo.HighSavedTailers = best;
 	}
