@@ -140,7 +140,7 @@ static class Program
 			line.Remove(runner.mCandymon);
 			sb.AppendFormat(", tailers {0}:", line.Count);
 			foreach (Tailer tailer in line)
-				sb.AppendFormat(" {0} at {1}", tailer.name, tailer.Transform.position);
+				sb.AppendFormat(" {0} at {1}{2}", tailer.name, tailer.Transform.position, tailer.gameObject.activeSelf ? "" : " (hidden)");
 			sb.AppendFormat(", saved {0}", InGameManager.Self.SavedTailers);
 		}
 		else

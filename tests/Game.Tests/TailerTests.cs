@@ -197,8 +197,10 @@ public class TailerTests : GameTest
 		Assert.Equal(2, bubble.Count);
 		Assert.Equal(new[] { a, b }, bubble.mTailers);
 
-		// Gathered in 0.5 s, formed for 0.5 s, back to the slot in 1 s.
-		Wait(2.2f);
+		// Gathered in 0.5 s, formed for 0.5 s, back to the slot in 1 s; the third goes back in 1 s.
+		Wait(0.5f);
+		Assert.InRange(c.Transform.position.x, 80f, 180f);
+		Wait(1.7f);
 		Assert.Equal(new Vector3(90f, 96f, 2f), bubble.Transform.position);
 		Assert.Equal(bubble.Transform.position, a.Transform.position);
 		Assert.Equal(bubble.Transform.position, b.Transform.position);
