@@ -1,6 +1,7 @@
 // The host: plays the engine's part for the game. It builds the scene's root objects, steps
 // frames of 1/60 s and feeds input, reading one command a line from standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using System.Threading;
@@ -135,6 +136,12 @@ static class Program
 			Spine.Animation clip = runner.mModels[0].mAnimation.state.GetAnimation(0);
 			sb.AppendFormat(", skill {0}, clip {1}, magnet reach {2:0}", runner.mImm.GetType().Name, clip == null ? "none" : clip.Name, runner.mMagnetControler.Reach);
 			PartnerSkill(sb, runner.mCandymon);
+			List<Tailer> line = runner.Followers();
+			line.Remove(runner.mCandymon);
+			sb.AppendFormat(", tailers {0}:", line.Count);
+			foreach (Tailer tailer in line)
+				sb.AppendFormat(" {0} at {1}{2}", tailer.name, tailer.Transform.position, tailer.gameObject.activeSelf ? "" : " (hidden)");
+			sb.AppendFormat(", saved {0}", InGameManager.Self.SavedTailers);
 		}
 		else
 			LobbyCommands.Status(sb);

@@ -16,6 +16,7 @@ using System.IO;
 ///   water,x1,x2                water from x1 to x2
 ///   obj,x,y,prefab             a pooled object spawned at x, y
 ///   note,x,y,prefab            a skill note spawned at x, y that flies in before it is the level's
+///   goal,x                     the goal: the runner reaching it saves the tailers following
 /// </summary>
 public class LevelViewer : MonoBehaviour
 {
@@ -42,6 +43,11 @@ public class LevelViewer : MonoBehaviour
 	/// Distance scrolled in the last frame.
 	/// </summary>
 	public float lastMoveStep;
+
+	/// <summary>
+	/// The goal's distance along the level; none when the level data names none.
+	/// </summary>
+	public float GoalX = float.MaxValue;
 
 	private class Entry
 	{
@@ -71,10 +77,10 @@ public class LevelViewer : MonoBehaviour
 		while ((line = reader.ReadLine()) != null)
 		{
 			string[] values = line.Split(',');
-			if (values.Length < 3)
+			if (values.Length < 2)
 				continue;
 			float x = float.Parse(values[1], CultureInfo.InvariantCulture);
-			float value = float.Parse(values[2], CultureInfo.InvariantCulture);
+			float value = values.Length > 2 ? float.Parse(values[2], CultureInfo.InvariantCulture) : 0f;
 			switch (values[0])
 			{
 			case "level":
@@ -89,6 +95,9 @@ public class LevelViewer : MonoBehaviour
 			case "obj":
 			case "note":
 				mObjects.Add(new Entry { x = x, y = value, prefab = values[3], note = values[0] == "note" });
+				break;
+			case "goal":
+				GoalX = x;
 				break;
 			}
 		}

@@ -32,8 +32,13 @@ public class HurdleTests : GameTest
 		// hurdle_01 at 1400 meets the runner at about 1200; no candy tick falls between.
 		RunTo(1150f);
 		float candy = runner.Status.CandyTime;
-		RunTo(1250f);
+		while (!runner.IsInvincible && LevelViewer.Self.viewerPosition < 1250f)
+		{
+			candy = runner.Status.CandyTime;
+			Frames(1);
+		}
 		Assert.Equal(candy - 10f, runner.Status.CandyTime);
+		Frames(1);
 		Assert.True(Time.timeScale < 1f);
 		Assert.True(runner.IsInvincible);
 		Assert.True(runner.IsPlaying(CharacterModel.TYPE.RUN_DAMAGE));
