@@ -36,7 +36,7 @@ public class ItemTests : GameTest
 		Assert.Equal(50 + 50 + 100, InGameManager.Self.Score);
 		Assert.Equal(10, InGameManager.Self.Coin);
 		Assert.Equal(10, runner.mFeverControler.Gauge);
-		Assert.Equal(candy + 5f, runner.Status.CandyTime);
+		Assert.Equal(candy + 20f, runner.Status.CandyTime);
 		Assert.False(bigCandy.activeSelf);
 	}
 
