@@ -3,6 +3,5 @@ namespace UnityEngine
 {
 	public sealed class AudioLowPassFilter : Behaviour
 	{
-		public float cutoffFrequency = 5000f;
 	}
 }

@@ -51,13 +51,5 @@ namespace UnityEngine
 			float vy = local.y / (2f * orthographicSize) + 0.5f;
 			return new Vector3((rect.x + vx * rect.width) * Screen.width, (rect.y + vy * rect.height) * Screen.height, local.z);
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			float vx = (position.x / Screen.width - rect.x) / rect.width;
-			float vy = (position.y / Screen.height - rect.y) / rect.height;
-			Vector3 local = new Vector3((vx - 0.5f) * 2f * orthographicSize * aspect, (vy - 0.5f) * 2f * orthographicSize, position.z);
-			return transform.TransformPoint(local);
-		}
 	}
 }

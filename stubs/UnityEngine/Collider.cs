@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		bool isEnabled = true;
-		public bool isTrigger;
 
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 

@@ -32,11 +32,9 @@ namespace UnityEngine
 			keysPressed.Add(key);
 		}
 
-		public static bool GetMouseButton(int button) { return buttonsNow[button]; }
 		public static bool GetMouseButtonDown(int button) { return buttonsNow[button] && !buttonsLastFrame[button]; }
 		public static bool GetMouseButtonUp(int button) { return !buttonsNow[button] && buttonsLastFrame[button]; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 
 		internal static void BeginFrame()
 		{

@@ -35,6 +35,5 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
 		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float f; return floats.TryGetValue(propertyName, out f) ? f : 0f; }
 	}
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID() { return instanceId; }
-
 		internal static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)

@@ -46,8 +46,6 @@ namespace UnityEngine
 			File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
 		}
 
-		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-
 		public static string GetString(string key, string defaultValue)
 		{
 			string value;
@@ -69,12 +67,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value)
 		{
 			SetString(key, value.ToString(CultureInfo.InvariantCulture));
-		}
-
-		public static void DeleteAll()
-		{
-			Values().Clear();
-			Save();
 		}
 	}
 }

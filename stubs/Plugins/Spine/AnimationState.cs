@@ -76,11 +76,6 @@ namespace Spine
 			}
 		}
 
-		public void ClearTracks ()
-		{
-			tracks.Clear();
-		}
-
 		/// <summary>
 		/// Stops the track and drops its queue; the skeleton keeps its pose.
 		/// </summary>

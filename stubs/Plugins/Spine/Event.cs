@@ -8,12 +8,6 @@ namespace Spine
 	{
 		public string Name;
 
-		public int Int;
-
-		public float Float;
-
-		public string String;
-
 		public Event ()
 		{
 		}

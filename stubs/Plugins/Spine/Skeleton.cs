@@ -40,11 +40,6 @@ namespace Spine
 		/// </summary>
 		public float Time;
 
-		public Bone RootBone
-		{
-			get { return Bones.Count == 0 ? null : Bones[0]; }
-		}
-
 		public Skeleton (SkeletonData data)
 		{
 			if (data == null) throw new ArgumentNullException("data");
@@ -115,13 +110,6 @@ namespace Spine
 		}
 
 		/// <returns>null if there is no slot of that name.</returns>
-		public Slot FindSlot (string slotName)
-		{
-			for (int i = 0, n = Slots.Count; i < n; i++)
-				if (Slots[i].Data.Name == slotName) return Slots[i];
-			return null;
-		}
-
 		/// <summary>
 		/// Switches to the named skin and shows its attachments for the slots' setup attachments.
 		/// An unknown name is reported and leaves the skin as it was.
