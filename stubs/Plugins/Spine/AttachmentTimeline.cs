@@ -37,13 +37,8 @@ namespace Spine
 
 		public override void Apply (Skeleton skeleton, float lastTime, float time, List<Event> events, float alpha)
 		{
-			if (frames.Length == 0 || time < frames[0]) return;
-
-			int frameIndex;
-			if (time >= frames[frames.Length - 1])
-				frameIndex = frames.Length - 1;
-			else
-				frameIndex = Animation.BinarySearch(frames, time, 1) - 1;
+			int frameIndex = KeyFrame(frames, time);
+			if (frameIndex < 0) return;
 
 			string attachmentName = attachmentNames[frameIndex];
 			skeleton.Slots[slotIndex].Attachment = string.IsNullOrEmpty(attachmentName) ? null : skeleton.GetAttachment(slotIndex, attachmentName);

@@ -23,6 +23,17 @@ namespace Spine
 		}
 
 		/// <summary>
+		/// For frames of one time each: the index of the last frame at or before time, -1 before the
+		/// first.
+		/// </summary>
+		protected static int KeyFrame (float[] frames, float time)
+		{
+			if (frames.Length == 0 || time < frames[0]) return -1;
+			if (time >= frames[frames.Length - 1]) return frames.Length - 1;
+			return Animation.BinarySearch(frames, time, 1) - 1;
+		}
+
+		/// <summary>
 		/// For frames of step floats starting with their time, with time inside the keyed range:
 		/// returns the index of the frame after time, and how far time is from the frame before it
 		/// (0 at that frame, 1 at the next). Times 0, 1, 2 with step 2 and time 1.5 give 4 and 0.5.
