@@ -22,16 +22,52 @@ public class CCSoundSource
 
 	private float lastUpdateTime;
 
-	// Fade in or out: fade goes from fadeFrom to fadeTo over fadeDuration after fadeDelay.
-	private float fade = 1.0f;
-	private bool fading = false;
-	private bool stopAfterFade = false;
-	private float fadeFrom, fadeTo, fadeDelay, fadeDuration, fadeTime;
+	/// <summary>
+	/// A volume factor that goes from its value to a target over a duration, after a delay.
+	/// </summary>
+	private class Ramp
+	{
+		public float value = 1.0f;
+		public bool running = false;
+		private float from, to, delay, duration, time;
 
-	// Smooth volume: a factor going from smoothFrom to smoothTo over smoothDuration after smoothDelay.
-	private float smooth = 1.0f;
-	private bool smoothing = false;
-	private float smoothFrom, smoothTo, smoothDelay, smoothDuration, smoothTime;
+		public void Begin(float target, float rampDuration, float rampDelay)
+		{
+			running = true;
+			from = value;
+			to = target;
+			duration = rampDuration;
+			delay = rampDelay;
+			time = 0.0f;
+		}
+
+		public void Set(float target)
+		{
+			running = false;
+			value = target;
+		}
+
+		/// <summary>
+		/// Advances by dt: 0 until the delay has passed, then rising to the target over the duration.
+		/// </summary>
+		public void Step(float dt)
+		{
+			time += dt;
+			float t = 1.0f;
+			if (time < delay)
+				t = 0.0f;
+			else if (duration > 0.0f)
+				t = Mathf.Clamp01((time - delay) / duration);
+			value = Mathf.Lerp(from, to, t);
+			if (t >= 1.0f)
+				running = false;
+		}
+	}
+
+	// Fade in or out, and the smooth volume.
+	private Ramp fade = new Ramp();
+	private bool stopAfterFade = false;
+	private Ramp smooth = new Ramp();
 
 	/// <summary>
 	/// True from Play (its start delay and a fade-out included) until the sound ends or is stopped;
@@ -70,20 +106,18 @@ public class CCSoundSource
 		float startDelay = clip.delay + delay;
 
 		paused = false;
-		smooth = 1.0f;
-		smoothing = false;
+		smooth.Set(1.0f);
 		stopAfterFade = false;
 
 		if (fadeInDuration > 0.0f)
 		{
 			// The fade-in begins once the sound has started.
-			fade = 0.0f;
-			StartFade(1.0f, fadeInDuration, startDelay + fadeInDelay);
+			fade.Set(0.0f);
+			fade.Begin(1.0f, fadeInDuration, startDelay + fadeInDelay);
 		}
 		else
 		{
-			fade = 1.0f;
-			fading = false;
+			fade.Set(1.0f);
 		}
 
 		UpdateVolume();
@@ -101,7 +135,7 @@ public class CCSoundSource
 			return;
 		}
 
-		StartFade(0.0f, fadeOutDuration, fadeOutDelay);
+		fade.Begin(0.0f, fadeOutDuration, fadeOutDelay);
 		stopAfterFade = true;
 	}
 
@@ -127,7 +161,7 @@ public class CCSoundSource
 			v *= group.DerivedVolume;
 		if (volumeGroup != null)
 			v *= volumeGroup.DerivedVolume;
-		v *= clip.DataVolume * volume * fade * smooth;
+		v *= clip.DataVolume * volume * fade.value * smooth.value;
 
 		audioSource.volume = v;
 	}
@@ -148,18 +182,12 @@ public class CCSoundSource
 	{
 		if (duration <= 0.0f && delay <= 0.0f)
 		{
-			smoothing = false;
-			smooth = targetVolume;
+			smooth.Set(targetVolume);
 			UpdateVolume();
 			return;
 		}
 
-		smoothing = true;
-		smoothFrom = smooth;
-		smoothTo = targetVolume;
-		smoothDelay = delay;
-		smoothDuration = duration;
-		smoothTime = 0.0f;
+		smooth.Begin(targetVolume, duration, delay);
 	}
 
 	/// <summary>
@@ -167,8 +195,7 @@ public class CCSoundSource
 	/// </summary>
 	public void ClearSmoothVolume()
 	{
-		smoothing = false;
-		smooth = 1.0f;
+		smooth.Set(1.0f);
 		UpdateVolume();
 	}
 
@@ -178,69 +205,31 @@ public class CCSoundSource
 		float dt = now - lastUpdateTime;
 		lastUpdateTime = now;
 
-		bool changed = false;
+		bool changed = fade.running || smooth.running;
 
-		if (fading)
+		if (fade.running)
 		{
-			fadeTime += dt;
-			float t = Progress(fadeTime, fadeDelay, fadeDuration);
-			fade = Mathf.Lerp(fadeFrom, fadeTo, t);
-			changed = true;
-
-			if (t >= 1.0f)
+			fade.Step(dt);
+			if (!fade.running && stopAfterFade)
 			{
-				fading = false;
-				if (stopAfterFade)
-				{
-					StopNow();
-					return;
-				}
+				StopNow();
+				return;
 			}
 		}
 
-		if (smoothing)
-		{
-			smoothTime += dt;
-			float t = Progress(smoothTime, smoothDelay, smoothDuration);
-			smooth = Mathf.Lerp(smoothFrom, smoothTo, t);
-			changed = true;
-
-			if (t >= 1.0f)
-				smoothing = false;
-		}
+		if (smooth.running)
+			smooth.Step(dt);
 
 		if (changed)
 			UpdateVolume();
 	}
 
-	private void StartFade(float to, float duration, float delay)
-	{
-		fading = true;
-		fadeFrom = fade;
-		fadeTo = to;
-		fadeDuration = duration;
-		fadeDelay = delay;
-		fadeTime = 0.0f;
-	}
-
 	private void StopNow()
 	{
-		fading = false;
+		fade.running = false;
 		stopAfterFade = false;
-		smoothing = false;
+		smooth.running = false;
 		paused = false;
 		audioSource.Stop();
-	}
-
-	/// <summary>
-	/// 0 until delay has passed, then rising to 1 over duration.
-	/// </summary>
-	private static float Progress(float time, float delay, float duration)
-	{
-		if (time < delay)
-			return 0.0f;
-		if (duration <= 0.0f)
-			return 1.0f;
-		return Mathf.Clamp01((time - delay) / duration);
 	}
 }
