@@ -15,7 +15,7 @@ namespace UnityEngine
 		static List<GameObject> scene = new List<GameObject>();
 		static List<Object> pendingDestroy = new List<Object>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
-		static Dictionary<string, MethodInfo[]> messages = new Dictionary<string, MethodInfo[]>();
+		static Dictionary<(Type, string, bool), (MethodInfo, bool)> messages = new Dictionary<(Type, string, bool), (MethodInfo, bool)>();
 		static Dictionary<string, Type> types = new Dictionary<string, Type>();
 
 		/// <summary>Runs one frame: Start, Update, the engine's own components, coroutines, LateUpdate, destruction.</summary>
@@ -249,16 +249,10 @@ namespace UnityEngine
 		/// <summary>Calls the named message method of a script, at any visibility, inherited ones included.</summary>
 		internal static bool SendTo(Component c, string message, object value)
 		{
-			MethodInfo[] candidates = FindMessage(c.GetType(), message);
-			if (candidates.Length == 0)
+			(MethodInfo method, bool takesValue) = FindMessage(c.GetType(), message, value != null);
+			if (method == null)
 				return false;
-			MethodInfo method = candidates[0];
-			foreach (MethodInfo m in candidates)
-			{
-				if ((value != null) == (m.GetParameters().Length == 1))
-					method = m;
-			}
-			object[] args = method.GetParameters().Length == 1 ? new object[] { value } : null;
+			object[] args = takesValue ? new object[] { value } : null;
 			try
 			{
 				method.Invoke(c, args);
@@ -270,22 +264,27 @@ namespace UnityEngine
 			return true;
 		}
 
-		static MethodInfo[] FindMessage(Type type, string message)
+		/// <summary>
+		/// Looked up once per script type: at the most derived type declaring the message, the
+		/// overload taking a value when a value is sent (else one without), or the first there is.
+		/// </summary>
+		static (MethodInfo, bool) FindMessage(Type type, string message, bool withValue)
 		{
-			string key = type.FullName + ":" + message;
-			MethodInfo[] found;
+			(Type, string, bool) key = (type, message, withValue);
+			(MethodInfo, bool) found;
 			if (messages.TryGetValue(key, out found))
 				return found;
-			List<MethodInfo> list = new List<MethodInfo>();
-			for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly && list.Count == 0; t = t.BaseType)
+			MethodInfo chosen = null;
+			for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly && chosen == null; t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (m.Name == message && m.GetParameters().Length <= 1 && !m.IsGenericMethod)
-						list.Add(m);
+					if (m.Name == message && m.GetParameters().Length <= 1 && !m.IsGenericMethod
+						&& (chosen == null || withValue == (m.GetParameters().Length == 1)))
+						chosen = m;
 				}
 			}
-			found = list.ToArray();
+			found = (chosen, chosen != null && chosen.GetParameters().Length == 1);
 			messages[key] = found;
 			return found;
 		}
