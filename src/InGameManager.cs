@@ -30,8 +30,6 @@ public class InGameManager : MonoBehaviour
 	private void Awake()
 	{
 		Self = this;
-		// A hurdle death of an earlier run stopped the background.
-		CCBackgroundSet.speed = 1f;
 		new HurdleManager();
 		new GameObject("FXManager").AddComponent<FXManager>();
 		new GameObject("ShapeSpawner").AddComponent<ShapeSpawner>();
@@ -84,10 +82,7 @@ public class InGameManager : MonoBehaviour
 		model.transform.localPosition = Vector3.zero;
 		character.mModels = new CharacterModel[] { model.GetComponent<CharacterModel>() };
 		// The runner's own skill is the class its model is named after; the plain hooks otherwise.
-		Type imm = Type.GetType(row.ModelName);
-		if (imm == null || !imm.IsSubclassOf(typeof(CharacterImm)))
-			imm = typeof(CharacterImm);
-		character.mImm = (CharacterImm)go.AddComponent(imm);
+		character.mImm = (CharacterImm)go.AddComponent(ClassNamed(row.ModelName, typeof(CharacterImm)));
 		character.PlayAnimation(CharacterModel.TYPE.RUN);
 		character.mImm.StartGame();
 	}
@@ -105,10 +100,7 @@ public class InGameManager : MonoBehaviour
 		model.transform.parent = go.transform;
 		model.transform.localPosition = Vector3.zero;
 
-		Type type = Type.GetType(row.ModelName);
-		if (type == null || !type.IsSubclassOf(typeof(Candymon)))
-			type = typeof(Candymon);
-		Candymon candymon = (Candymon)go.AddComponent(type);
+		Candymon candymon = (Candymon)go.AddComponent(ClassNamed(row.ModelName, typeof(Candymon)));
 		candymon.Data = new PartnerInfo();
 		candymon.Data.Data = row;
 		candymon.Data.Skill = SysTable.Get<SysTable.PARTNERSKILL>(row.Skill);
@@ -119,6 +111,15 @@ public class InGameManager : MonoBehaviour
 		candymon.Added = true;
 		candymon.Model.PlayAnimation("RUN");
 		Character.Self.mCandymon = candymon;
+	}
+
+	/// <summary>
+	/// The class a table row names by its model name, where it is one of the base's; else the base.
+	/// </summary>
+	private static Type ClassNamed(string name, Type baseType)
+	{
+		Type type = Type.GetType(name);
+		return type != null && type.IsSubclassOf(baseType) ? type : baseType;
 	}
 
 	/// <summary>
