@@ -260,6 +260,7 @@ public class Character : MonoBehaviour
 		// Below the screen's bottom the runner has fallen into a gap.
 		if (Transform.position.y < 0f || Status.CandyTime <= 0f)
 		{
+			EndModes();
 			mDeadControler.SetDead(DeadControler.TYPE.NORMAL);
 			return;
 		}
@@ -329,6 +330,19 @@ public class Character : MonoBehaviour
 			followers.Add(mCandymon);
 		followers.AddRange(mLine);
 		return followers;
+	}
+
+	/// <summary>
+	/// Every tailer in the run: the followers, the skill tailer the runner holds outside the line,
+	/// and the tailers out on the level. Fever reaches them all.
+	/// </summary>
+	public List<Tailer> Tailers()
+	{
+		List<Tailer> tailers = Followers();
+		if (SkillTailer != null && !SkillTailer.Added)
+			tailers.Add(SkillTailer);
+		tailers.AddRange(LevelViewer.Self.Managed<Tailer>());
+		return tailers;
 	}
 
 	/// <summary>
@@ -708,6 +722,21 @@ public class Character : MonoBehaviour
 			FlyTo(JetHeight);
 		else if (mControl == CONTROL.JELLYBALL)
 			FlyTo(JellyBallHeight);
+	}
+
+	/// <summary>
+	/// A death ends the modes still on as their own ends would, before the death is chosen: the
+	/// speed goes back to the level's and the followers are called back.
+	/// </summary>
+	private void EndModes()
+	{
+		mJetBubbleControler.End();
+		mJellyBallControler.End();
+		if (mRushControler.IsIng)
+		{
+			mRushControler.mState = TimeControler.STATE.END;
+			mSpeedControler.EndRush();
+		}
 	}
 
 	private void FlyTo(float y)

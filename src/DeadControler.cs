@@ -128,8 +128,6 @@ public class DeadControler
         amount = -mElapsedTime * 2.55f;
         position.y += amount;
 
-        mCharacter.Transform.position = position;
-
         // Leaving DEAD here stops Process from calling Fall again and starting the end coroutine a
         // second time.
         if (-200f >= position.y)
@@ -138,6 +136,8 @@ public class DeadControler
             mState = STATE.DEAD;
             mCharacter.StartCoroutine(CallEndDead());
         }
+
+        mCharacter.Transform.position = position;
     }
 
     public void Scroll()

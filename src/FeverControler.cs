@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -5,7 +6,7 @@ using UnityEngine;
 /// bubble or jelly ball runs: the fever scene comes in (control FEVER), the runner flies on wings
 /// (control WING) for the fever time, longer by the account's AVILITY FeverTimeUp, then the scene
 /// goes out and the runner falls back to running. All along play runs at fever speed, the
-/// followers are hidden and the runner's hurdle destroyer knocks hurdles away.
+/// tailers are hidden and the runner's hurdle destroyer knocks hurdles away.
 /// </summary>
 public class FeverControler
 {
@@ -29,6 +30,11 @@ public class FeverControler
 	private STATE mState = STATE.NONE;
 	private Timer mElapsedTime = new Timer();
 	private float mTime;
+
+	/// <summary>
+	/// The tailers hidden by the fever, shown again at its end.
+	/// </summary>
+	private List<Tailer> mTailers;
 
 	public int Gauge;
 
@@ -86,8 +92,8 @@ public class FeverControler
 		else if (mState == STATE.OUT && mElapsedTime.ElapsedTime >= SceneTime)
 		{
 			mState = STATE.NONE;
-			foreach (Tailer follower in mCharacter.Followers())
-				follower.FeverOut();
+			foreach (Tailer tailer in mTailers)
+				tailer.FeverOut();
 			mCharacter.mImm.FerverExited();
 			mCharacter.EndMode(Character.CONTROL.FEVER);
 		}
@@ -103,8 +109,11 @@ public class FeverControler
 		mCharacter.PlayAnimation(CharacterModel.TYPE.FEVER);
 		mCharacter.mSpeedControler.StartFever();
 		CCBackgroundSet.Self.EnterFeverMode(SceneTime * 0.5f, SceneTime * 0.5f, null, Color.white);
-		foreach (Tailer follower in mCharacter.Followers())
-			follower.FeverIn();
+		mTailers = mCharacter.Tailers();
+		foreach (Tailer tailer in mTailers)
+			tailer.FeverIn();
+		// Those FeverIn sent back to their pools are done with; the hidden ones come back at the end.
+		mTailers.RemoveAll(t => t.pool != null && t.pool.available.Contains(t.gameObject));
 		mCharacter.mImm.FeverEntered();
 	}
 }

@@ -36,7 +36,16 @@ public class JellyBallControler
 			return;
 
 		mElapsedTime.Update();
-		if (mElapsedTime.ElapsedTime < mTime)
+		if (mElapsedTime.ElapsedTime >= mTime)
+			End();
+	}
+
+	/// <summary>
+	/// The jelly ball is over, at its time or at the runner's death.
+	/// </summary>
+	public void End()
+	{
+		if (!mIsIng)
 			return;
 
 		mIsIng = false;

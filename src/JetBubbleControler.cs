@@ -43,7 +43,16 @@ public class JetBubbleControler
 			return;
 
 		mElapsedTime.Update();
-		if (mElapsedTime.ElapsedTime < mTime)
+		if (mElapsedTime.ElapsedTime >= mTime)
+			End();
+	}
+
+	/// <summary>
+	/// The jet bubble is over, at its time or at the runner's death.
+	/// </summary>
+	public void End()
+	{
+		if (!mIsIng)
 			return;
 
 		mIsIng = false;

@@ -175,6 +175,21 @@ public class LevelViewer : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The components of type T on the objects out on the level.
+	/// </summary>
+	public List<T> Managed<T>() where T : Component
+	{
+		List<T> found = new List<T>();
+		foreach (GameObject go in mManagedObjects)
+		{
+			T component = go != null && go.activeInHierarchy ? go.GetComponent<T>() : null;
+			if (component != null)
+				found.Add(component);
+		}
+		return found;
+	}
+
+	/// <summary>
 	/// The object no longer scrolls with the level; it moves itself.
 	/// </summary>
 	public void MakeUnmanaged(GameObject go)

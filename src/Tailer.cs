@@ -121,10 +121,10 @@ public class Tailer : Animatable {
         bool isOut = mJellyBallInOutControler.IsIng;
         Stop();
         if (isOut) {
-            // Retargets the running in-out move to the tailer's slot beside the runner and sends
+            // Retargets the running in-out move to the tailer's slot behind the runner and sends
             // it back in.
             mJellyBallInOutControler.OriginalPosition =
-                Character.Self.Transform.position + mOffset;
+                Character.Self.Transform.position + new Vector3(-mOffset.x, mOffset.y, mOffset.z);
             mJellyBallInOutControler.In();
         }
     }
@@ -143,7 +143,7 @@ public class Tailer : Animatable {
         Stop();
         if (isOut) {
             mJellyBallInOutControler.OriginalPosition =
-                Character.Self.Transform.position + mOffset;
+                Character.Self.Transform.position + new Vector3(-mOffset.x, mOffset.y, mOffset.z);
             mJellyBallInOutControler.In();
         }
     }

@@ -94,7 +94,28 @@ public class RunTests : GameTest
 		Assert.True(HUD.Self.fallDown.activeSelf);
 
 		Frames(60 * 3);
-		Assert.True(runner.Transform.position.y <= -200f);
+		Assert.Equal(-200f, runner.Transform.position.y);
 		Assert.True(InGameManager.Self.IsOver);
+	}
+
+	[Fact]
+	public void CandyRunningOutInTheJetBubbleAndRushEndsThemBeforeTheDeathIsChosen()
+	{
+		CCSys.Spawn("item_rush", new Vector3(184f, 120f, 0f));
+		CCSys.Spawn("item_jetbubble", new Vector3(184f, 120f, 0f));
+		Frames(5);
+		Assert.Equal(10f, Time.timeScale);
+		Assert.Equal(240f, runner.Transform.position.y);
+
+		runner.Status.CandyTime = 0f;
+		Frames(2);
+		Assert.Equal(Character.CONTROL.DEAD, runner.Control);
+		Assert.False(runner.mJetBubbleControler.IsIng || runner.mRushControler.IsIng);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(HUD.Self.fallDown.activeSelf);
+
+		// The partner is called back to its place behind the runner.
+		Frames(60);
+		Assert.Equal(120f, runner.mCandymon.Transform.position.x, 1);
 	}
 }

@@ -182,6 +182,25 @@ public class TailerTests : GameTest
 	}
 
 	[Fact]
+	public void FeverReachesTheTailersWaitingOnTheLevel()
+	{
+		Quiet();
+		Tailer waiting = CCSys.Spawn<Tailer>("tailer_normal", new Vector3(600f, 96f, 0f));
+		Tailer woodchip = CCSys.Spawn<Tailer>("tailer_woodchip", new Vector3(700f, 96f, 0f));
+		LevelViewer.Self.MakeManaged(waiting.gameObject);
+		LevelViewer.Self.MakeManaged(woodchip.gameObject);
+		runner.mFeverControler.AddGauge(FeverControler.MaxGauge);
+		Frames(1);
+		Assert.Contains(waiting.gameObject, waiting.pool.available);
+		Assert.False(woodchip.gameObject.activeSelf);
+		Assert.DoesNotContain(woodchip.gameObject, woodchip.pool.available);
+
+		Wait(8f);
+		Assert.False(runner.mFeverControler.IsIng);
+		Assert.Contains(woodchip.gameObject, woodchip.pool.available);
+	}
+
+	[Fact]
 	public void TwoTailersShotIntoABubbleFollowAsOneCountingTwo()
 	{
 		Quiet();
