@@ -206,7 +206,7 @@ static class Program
 		Engine.Step(Frame);
 	}
 
-	/// <summary>Prints the object at the path and its subtree: active, position, label texts, sprite names.</summary>
+	/// <summary>Prints the object at the path and its subtree: active, position, z rotation, label texts, sprite names, clips.</summary>
 	static void Show(string path)
 	{
 		string[] parts = path.Trim('/').Split('/', 2);
@@ -226,6 +226,8 @@ static class Program
 		sb.Append(' ', depth * 2).Append(t.name);
 		sb.Append(t.gameObject.activeSelf ? "" : " (inactive)");
 		sb.Append(' ').Append(t.localPosition);
+		if (t.localEulerAngles.z != 0f)
+			sb.AppendFormat(" rotation z {0:0.0}", t.localEulerAngles.z);
 		UILabel label = t.GetComponent<UILabel>();
 		if (label != null)
 			sb.AppendFormat(" label \"{0}\"", label.text);
@@ -241,6 +243,9 @@ static class Program
 		tk2dSpineAnimation spine = t.GetComponent<tk2dSpineAnimation>();
 		if (spine != null && spine.state != null && spine.state.GetAnimation(0) != null)
 			sb.AppendFormat(" clip \"{0}\"", spine.state.GetAnimation(0).Name);
+		tk2dSpriteAnimator animator = t.GetComponent<tk2dSpriteAnimator>();
+		if (animator != null && animator.CurrentClip != null)
+			sb.AppendFormat(" clip \"{0}\" {1}", animator.CurrentClip.name, animator.Playing ? "playing" : "stopped");
 		ParticleSystem particles = t.GetComponent<ParticleSystem>();
 		if (particles != null)
 			sb.Append(particles.isPlaying ? " particles playing" : " particles stopped");

@@ -560,9 +560,9 @@ public class Hurdle : Animatable
 		position.z = -10f;
 		
 		if (resource.imageSizeX == 2) {
-			CCSys.Spawn ("fx/fx_hurdle_boom_2_2", position);
+			FXManager.Instance.Play ("fx/fx_hurdle_boom_2_2", position);
 		} else {
-			CCSys.Spawn ("fx/fx_hurdle_boom_3_4", position);
+			FXManager.Instance.Play ("fx/fx_hurdle_boom_3_4", position);
 		}
 	}
 	
@@ -607,9 +607,9 @@ public class Hurdle : Animatable
 	{
 		position.z = -30.0f; 
 		if (sizeX == 2) {
-			CCSys.Spawn ("fx/fx_hurdle_boom_2_2", position);
+			FXManager.Instance.Play ("fx/fx_hurdle_boom_2_2", position);
 		} else {
-			CCSys.Spawn ("fx/fx_hurdle_boom_3_4", position);
+			FXManager.Instance.Play ("fx/fx_hurdle_boom_3_4", position);
 		}
 	}
 	

@@ -6,7 +6,7 @@ using UnityEngine;
 /// adds its points, coins, fever and candy, and an ACTION row starts the mode it names. Within the
 /// runner's magnet reach it flies to the runner, unless it is being dropped.
 /// </summary>
-public class Item : CCPoolable
+public class Item : SpriteAnimatable
 {
 	/// <summary>
 	/// Speed of an item the magnet pulls, in units a second.
@@ -46,8 +46,9 @@ public class Item : CCPoolable
 	/// <summary>
 	/// The pickup box is taken from the collider, if there is one.
 	/// </summary>
-	protected virtual void Awake()
+	protected override void Awake()
 	{
+		base.Awake();
 		Transform = transform;
 
 		if (collider != null)
@@ -77,7 +78,7 @@ public class Item : CCPoolable
 			drop.enabled = false;
 	}
 
-	protected virtual void Update()
+	protected override void Update()
 	{
 		// A dying runner collects nothing.
 		Character runner = Character.Self;

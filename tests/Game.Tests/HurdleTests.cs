@@ -145,10 +145,20 @@ public class HurdleTests : GameTest
 	public void ChangeToCoinShapeLaysTheShapesCoinsAndAHurdleWithNoShapeStays()
 	{
 		Hurdle hurdle = Spawn("hurdle_01", 368f);
+		float x = hurdle.Transform.position.x;
 		hurdle.ChangeToCoinShape();
 		Assert.False(hurdle.gameObject.activeSelf);
 		var coins = CCSys.FindPool("item_coin").all.Where(go => go.activeSelf).Select(go => new Vector2(go.transform.position.x, go.transform.position.y));
 		Assert.Equal(new[] { new Vector2(416f, 96f), new Vector2(448f, 96f), new Vector2(416f, 128f), new Vector2(448f, 128f) }, coins.OrderBy(p => p.y).ThenBy(p => p.x));
+		// Each cell plays its appear clip once; the boom scrolls with the level and goes back to its pool.
+		tk2dSpriteAnimator cell = CCSys.FindPool("item_coin").all.First(go => go.activeSelf).GetComponent<tk2dSpriteAnimator>();
+		Assert.True(cell.Playing && cell.CurrentClip.name == "appear");
+		GameObject boom = CCSys.FindPool("fx/fx_hurdle_boom_2_2").all.Single();
+		Frames(31);
+		Assert.False(cell.Playing);
+		Assert.Equal(x - 320f * 30 / 60, boom.transform.position.x, 2);
+		Frames(31);
+		Assert.Contains(boom, CCSys.FindPool("fx/fx_hurdle_boom_2_2").available);
 
 		// hurdle_20 names no candy shape.
 		Hurdle plain = Spawn("hurdle_20", 600f);

@@ -31,12 +31,15 @@ public class ItemTests : GameTest
 		GameObject bigCandy = Spawn("item_bigcandy", 184f);
 		Spawn("item_fevercandy", 184f);
 		Spawn("item_bigcoin", 184f);
+		// The tailers' drops: Double Coin and Angel Candy.
+		Spawn(SysTable.Get<SysTable.ITEM>(25).PrefabName, 184f);
+		Spawn(SysTable.Get<SysTable.ITEM>(60).PrefabName, 184f);
 		Frames(1);
 
-		Assert.Equal(50 + 50 + 100, InGameManager.Self.Score);
-		Assert.Equal(10, InGameManager.Self.Coin);
+		Assert.Equal(50 + 50 + 100 + 10 + 30, InGameManager.Self.Score);
+		Assert.Equal(10 + 2, InGameManager.Self.Coin);
 		Assert.Equal(10, runner.mFeverControler.Gauge);
-		Assert.Equal(candy + 20f, runner.Status.CandyTime);
+		Assert.Equal(candy + 20f + 3f, runner.Status.CandyTime);
 		Assert.False(bigCandy.activeSelf);
 	}
 

@@ -14,7 +14,7 @@ public class TableTests : GameTest
 
 		Assert.True(SysTable.loaded);
 		Assert.Contains("DATA<ITEM>.Load()", Log.ToString());
-		Assert.Equal("item_coin", SysTable.Get<SysTable.ITEM>(25).PrefabName);
+		Assert.Equal("item_doublecoin", SysTable.Get<SysTable.ITEM>(25).PrefabName);
 		Assert.Equal(10000, SysTable.Get<SysTable.CHARACTER>(3).Open_Point);
 		Assert.Equal(0.01f, SysTable.Get<SysTable.PARTNERSKILL>(2).GetValue(1), 5);
 	}

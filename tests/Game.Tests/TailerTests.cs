@@ -85,7 +85,7 @@ public class TailerTests : GameTest
 		Assert.Equal(new Vector3(90f, 96f, 2f), line[0].Transform.position);
 		Assert.Equal(new Vector3(60f, 96f, 3f), line[1].Transform.position);
 		// The partner is angel (23): a returning tailer drops a candy.
-		Assert.Equal(2, CCSys.FindPool("item_candy").all.Count(go => go.activeSelf && go.GetComponent<DropItem>().enabled));
+		Assert.Equal(2, CCSys.FindPool("item_angelcandy").all.Count(go => go.activeSelf && go.GetComponent<DropItem>().enabled));
 
 		Input.SetMouseButton(0, true);
 		Frames(1);
@@ -298,7 +298,7 @@ public class TailerTests : GameTest
 		Assert.Equal(new Vector3(170f, 216f, 0f), tailer.Transform.position);
 		Wait(0.5f);
 		Assert.Equal(1, Count(Log.ToString(), "tail_double"));
-		Assert.Equal(2, Active("item_coin"));
+		Assert.Equal(2, Active("item_doublecoin"));
 
 		// 4 s from its arrival, a shot when 0.5 s have passed since the last one.
 		Wait(4f);
