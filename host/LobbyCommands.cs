@@ -5,13 +5,16 @@ using UnityEngine;
 
 public static class LobbyCommands
 {
-	/// <summary>pick SID COIN: as the capsule screen, marks a level-up when the account owns SID, then opens the pick.</summary>
+	/// <summary>pick SID COIN: as the capsule screen, marks a level-up when the account owns SID, grants SID when
+	/// COIN is 0, then opens the pick.</summary>
 	public static void Pick(string argument)
 	{
 		string[] words = argument.Split(' ');
 		int sid = int.Parse(words[0]);
 		int coin = words.Length > 1 ? int.Parse(words[1]) : 0;
 		CandymonPickWindow.Self.CandymonLevelUp = Account.Instance.GetPartnerLv(sid) > 0;
+		if (coin == 0)
+			Account.Instance.AddPartner(sid);
 		CandymonPickWindow.Self.Show(sid, coin);
 	}
 

@@ -79,6 +79,23 @@ public class Account
 	}
 
 	/// <summary>
+	/// A partner from the capsule: a new one is owned at level 1, an owned one goes a level up, to
+	/// MaxLevel.
+	/// </summary>
+	public void AddPartner(int sid)
+	{
+		for (int i = 0; i < partners.Count; ++i)
+		{
+			if (partners[i].Sid == sid)
+			{
+				partners[i].level = Mathf.Min(partners[i].level + 1, MaxLevel);
+				return;
+			}
+		}
+		partners.Add(new AHCandymonInfo(sid, 1));
+	}
+
+	/// <summary>
 	/// Level of an owned character; 0 when it is not owned.
 	/// </summary>
 	public int GetCharacterLv(int id)

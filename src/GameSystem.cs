@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +9,8 @@ using UnityEngine;
 public class GameSystem : SingletonMonoBehaviour<GameSystem>
 {
 	/// <summary>
-	/// The "NEW" badge of new partners shows while DateTime.Now is before this.
+	/// The "NEW" badge of new partners shows while DateTime.Now is before this; the boot reads it from
+	/// Resources/Data/NewLabelLimitTime.txt, a yyyy-MM-dd date.
 	/// </summary>
 	public static DateTime newLabelLimitTime = DateTime.MinValue;
 
@@ -27,6 +29,7 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		if (!string.IsNullOrEmpty(error))
 			Debug.LogError(error);
 		CCShapeSet.Init();
+		newLabelLimitTime = DateTime.Parse(Helper.LoadTextAsset("Data/NewLabelLimitTime").ReadLine(), CultureInfo.InvariantCulture);
 
 		// The boot scene's listener; CCSound.Init finds it and keeps it.
 		gameObject.AddComponent<AudioListener>();

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The lobby. It builds the lobby's UI, which the scene held: "TopLayer" with the candymon pick
-/// window and its popups, the candymon book, the back layer and the partner level-up window.
+/// window and its popups, the candymon book, the back layer and the partner level-up window. The lobby's
+/// music plays from its start.
 /// </summary>
 public class OutGameManager : SingletonMonoBehaviour<OutGameManager>
 {
@@ -13,6 +14,7 @@ public class OutGameManager : SingletonMonoBehaviour<OutGameManager>
 		// The book window finds its parts by absolute paths from "TopLayer".
 		GameObject top = Instantiate(Resources.Load("UI/TopLayer")) as GameObject;
 		top.name = "TopLayer";
+		CCSound.Play("bgm_lobby");
 	}
 
 	/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,8 @@ public abstract class GameTest : IDisposable
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
 		CCSys.pools.Clear();
+		// The account is read again, as a pick may have changed it.
+		typeof(Account).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Console.SetOut(Log);
 		LoadTables();
 	}

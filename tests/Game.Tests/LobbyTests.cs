@@ -57,6 +57,14 @@ public class LobbyTests : GameTest
 		Assert.Null(Find("CandymonPickOkWindow"));
 		Assert.Null(Find("CandymonPickWindow"));
 		Assert.Null(GameObject.Find("TopLayer/Anchor/TopBack"));
+		Assert.Contains("[sound] bgm_lobby", Log.ToString());
+
+		// The pick granted the partner: the book shows it owned.
+		CandymonBookSlot.Show();
+		Frames(1);
+		int owned = CandymonBookSlot.mDatas.FindIndex(p => p.ID == 2);
+		Assert.Equal(1, Account.Instance.GetPartnerLv(2));
+		Assert.False(Find("CandymonBook/List/Slot" + owned).transform.Find("lock").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -64,10 +72,10 @@ public class LobbyTests : GameTest
 	{
 		LobbyCommands.Pick("23 0");
 		Frames(7 * 60 + 2);
-		Assert.Equal("2", Text("CandymonPickLevelupWindow/OldLevel"));
-		Assert.Equal("3", Text("CandymonPickLevelupWindow/NewLevel"));
-		Assert.Equal("Turns hurdles into candy for 22 blocks", Text("CandymonPickLevelupWindow/OldDesc"));
-		Assert.Equal("Turns hurdles into candy for 24 blocks", Text("CandymonPickLevelupWindow/NewDesc"));
+		Assert.Equal("3", Text("CandymonPickLevelupWindow/OldLevel"));
+		Assert.Equal("4", Text("CandymonPickLevelupWindow/NewLevel"));
+		Assert.Equal("Turns hurdles into candy for 24 blocks", Text("CandymonPickLevelupWindow/OldDesc"));
+		Assert.Equal("Turns hurdles into candy for 26 blocks", Text("CandymonPickLevelupWindow/NewDesc"));
 		Assert.Null(Find("CandymonPickOkWindow"));
 		Assert.False(CandymonPickWindow.Self.CandymonLevelUp);
 		Find("CandymonPickLevelupWindow/OK").SendMessage("OnClick");
@@ -115,6 +123,7 @@ public class LobbyTests : GameTest
 		Find("CandymonBook/List/Slot1").SendMessage("OnClick");
 		Assert.Equal(list[1].Name, Text("CandymonBookWindow/Name"));
 		Assert.Equal("Speed up", Text("CandymonBookWindow/Ability1"));
+		Assert.StartsWith(list[1].Name + " ", Text("CandymonBookWindow/List/Grid/Desc"));
 		Assert.Equal(new Vector3(-150f, 0f, -1f), Find("CandymonBookWindow").transform.Find(list[1].ModelName).localPosition);
 
 		// Behind the partner level-up window a click changes nothing.

@@ -17,6 +17,7 @@ public class TableTests : GameTest
 		Assert.Equal("item_doublecoin", SysTable.Get<SysTable.ITEM>(25).PrefabName);
 		Assert.Equal(10000, SysTable.Get<SysTable.CHARACTER>(3).Open_Point);
 		Assert.Equal(0.01f, SysTable.Get<SysTable.PARTNERSKILL>(2).GetValue(1), 5);
+		Assert.True(GameSystem.newLabelLimitTime > new DateTime(2026, 12, 13));
 	}
 
 	[Fact]
