@@ -343,7 +343,7 @@ public static class DownloadableAssets
             {
                 CatalogueItem localItem = localCatalogue[j];
                 
-                if (remoteItem.name == localItem.name)
+                if (remoteItem.name.ToLower() == localItem.name)
                 {
                     // A version change alone does not force a download when the checksum still
                     // matches.
@@ -575,7 +575,8 @@ public static class DownloadableAssets
     
     private static string GetLocalFilename(string name)
     {
-        return BuiltInfo.PlatformName + "_" + patchRoot + "_" + name;
+        // Stored under the lower-case name the catalogue records.
+        return BuiltInfo.PlatformName + "_" + patchRoot + "_" + name.ToLower();
     }
 
     private static string GetEncryptedLocalFilename(string name)

@@ -78,6 +78,19 @@ public class PatchTests : GameTest, IDisposable
 		Assert.Equal(new DateTime(2014, 6, 1), list[0].date);
 	}
 
+	[Fact]
+	public void ASetNamedWithCapitalsIsStoredRecordedFoundAndVerifiedUnderOneName()
+	{
+		DownloadableAssets.patchRoot = "v1";
+		using (FileStream file = DownloadableAssets.SaveToLocal("Fonts"))
+			file.WriteByte(1);
+		DownloadableAssets.MarkUpToDated("Fonts", 1, DateTime.MinValue, 1, DownloadableAssets.GetLocalFileMD5("fonts"));
+
+		string error;
+		Assert.True(DownloadableAssets.VerifyLocalFiles(out error), error);
+		Assert.Empty(DownloadableAssets.MakeDownloadRequiredList(Line("Fonts", 1, DownloadableAssets.localCatalogue[0].checksum)));
+	}
+
 	static string Line(string name, int version, string checksum)
 	{
 		return string.Format("{0},{1},2014-06-01,{2},10\n", DownloadableAssets.EncryptString(name), version, checksum);
