@@ -31,6 +31,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	public Dictionary<int, CCSoundSource> handles = new Dictionary<int, CCSoundSource>();
 
 	private bool paused = false;
+	private List<CCSoundSource> pausedSources = new List<CCSoundSource>();
 
 	public float masterVolume = 1.0f;
 	public float masterPitch = 1.0f;
@@ -142,6 +143,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 						if (source.clip != null && source.Playing && !source.paused)
 						{
 							source.Pause();
+							pausedSources.Add(source);
 						}
 					}
 				}
@@ -151,13 +153,14 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 					{
 						CCSoundSource source = sources[iSource];
 						
-						// Resume checks only the paused flag, because a paused source does not
-						// report Playing.
-						if (source.clip != null && source.paused)
+						// Resume checks the paused flag, because a paused source does not report
+						// Playing, and resumes only the sources this system paused.
+						if (source.clip != null && source.paused && pausedSources.Contains(source))
 						{
 							source.Resume();
 						}
 					}
+					pausedSources.Clear();
 				}
 			}
 		}

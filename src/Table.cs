@@ -37,7 +37,7 @@ public class SysTable
 			string line;
 
 			while ((line = sReader.ReadLine()) != null) {
-				line.Trim ();
+				line = line.Trim ();
 				// Blank lines are skipped. Any other line must parse fully, or the exception
 				// aborts the whole SysTable.Load.
 				if (line == "")
@@ -116,8 +116,11 @@ public class SysTable
 
 		try
 		{			
-			// All dictionaries are created again on every attempt that is not yet loaded. A retry
-			// after a failure therefore starts each DATA table empty.
+			// All dictionaries and the lookups filled beside them are created again on every
+			// attempt that is not yet loaded. A retry after a failure therefore starts each table
+			// empty.
+			DATACASH.mDatasFromMarketID = null;
+			FORTUNECANDY.OpenGroupList = null;
 			DATA<LEVEL>.mDatas = new Dictionary<int, LEVEL>();
 			DATA<AVILITY>.mDatas = new Dictionary<int, AVILITY>();
 			DATA<ITEM>.mDatas = new Dictionary<int, ITEM>();

@@ -34,12 +34,9 @@ public abstract class GameTest : IDisposable
 		return SysTable.Load();
 	}
 
-	/// <summary>The statics a load fills beside the tables are cleared too, so a load can run again.</summary>
 	protected static void ForgetTables()
 	{
 		SysTable.loaded = false;
-		SysTable.DATACASH.mDatasFromMarketID = null;
-		SysTable.FORTUNECANDY.OpenGroupList = null;
 	}
 
 	protected static void Frames(int count)

@@ -21,25 +21,33 @@ public class TableTests : GameTest
 	}
 
 	[Fact]
-	public void BadRowStopsTheLoadWithItsError()
+	public void BadRowStopsTheLoadWithItsErrorAndALaterLoadSucceeds()
 	{
-		string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables", "BOSS.txt");
+		// EVENT loads after DATACASH and FORTUNECANDY, whose lookups the retry fills again.
+		string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables", "EVENT.txt");
 		string original = File.ReadAllText(file);
 		try
 		{
-			File.WriteAllText(file, "1,Boss,boss_01,many\n");
+			File.WriteAllText(file, "1,Event,many\n");
 			Engine.Reset();
 			ForgetTables();
 			new GameObject("GameSystem").AddComponent<GameSystem>();
 
 			Assert.False(SysTable.loaded);
 			Assert.Contains("Error: System.FormatException", Log.ToString());
+
+			// A line of spaces and tabs is blank.
+			File.WriteAllText(file, original + " \t\n");
+			Engine.Reset();
+			Assert.Equal("", SysTable.Load());
+			Assert.Equal(2, SysTable.DATACASH.Find("runner.gem10", 2).ID);
+			Assert.Equal(2, SysTable.EVENT.FindEvent(SysTable.EVENT.CONDITIONTYPE.ATTENDANCE, 7).ID);
 		}
 		finally
 		{
 			File.WriteAllText(file, original);
 			Engine.Reset();
-			Assert.Equal("", LoadTables());
+			LoadTables();
 		}
 	}
 
