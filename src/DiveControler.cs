@@ -52,6 +52,9 @@ public class DiveControler
 
         mFX.enableEmission = true;
         mFX.Play(true);
+        // Up starts a stroke only from DOWN, and UP is both the first state and the one a dive
+        // ends in.
+        mState = STATE.DOWN;
         Up();
     }
 

@@ -66,7 +66,7 @@ public class DropControler
             GameObject groundHitObject;
             mGroundY = GroundManager.Self.GetGroundPosition(position, 10f, out iBarrierType, out groundHitObject);
 
-            position.x += Time.deltaTime * LevelViewer.Self.Speed * mMovingScale;
+            position.x += Time.deltaTime * LevelViewer.Self.Speed * mMovingScale * mDirection;
 
             float amount = 0f;
 
@@ -90,6 +90,7 @@ public class DropControler
                 }
                 else
                 {
+                    TargetTransform.position = position;
                     mState = State.END;
                     if (mEndDelegate != null)
                     {

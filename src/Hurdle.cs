@@ -375,7 +375,9 @@ public class Hurdle : Animatable
 						Hide ();
 					}
 				}
-			} else if (mType == TYPE.UP || mType == TYPE.DOWN) {
+			} else if ((mType == TYPE.UP || mType == TYPE.DOWN) && mIsHit == false) {
+				// A hit obstacle stops sliding into its height and does not land, as its flight path
+				// owns its position.
 			
 				mElapsedTime += Time.deltaTime * 8.5f;
 			

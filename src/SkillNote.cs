@@ -60,6 +60,7 @@ public class SkillNote : Item
                 {
                     Holoville.HOTween.HOTween.Kill(Transform);
                     CCSys.Unspawn(gameObject);
+                    return;
                 }
             }
 

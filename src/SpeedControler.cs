@@ -158,7 +158,8 @@ public class SpeedControler
         }
         else
         {
-            Time.timeScale = mSpeed;
+            // A push holds until Pop.
+            Time.timeScale = mPushSpeed != 0f ? mPushSpeed : mSpeed;
         }
 
         // The percent bonus is applied after the base choice, so it scales the fever and jet

@@ -30,8 +30,8 @@ public class TargetMoveControler {
     }
 
     /// <summary>
-    /// Stores how far below TargetPosition.y the path should end; Process blends this in at double
-    /// speed.
+    /// Makes the path end at height offset: stores how far below TargetPosition.y that lies;
+    /// Process blends this in at double speed.
     /// </summary>
     public void SetOffset(float offset) {
         mOffsetPosition = TargetPosition.y - offset;
@@ -72,6 +72,7 @@ public class TargetMoveControler {
     }
     public void UpdateTarget(Vector3 targetPosition) {
         TargetPosition = targetPosition;
+        UpdatePoints();
     }
 
     public void Process() {

@@ -39,9 +39,8 @@ public class TimeControler{
         if (mState == STATE.ING) {
             mElapsedTime.Update();
 
-            // The delay is reduced by total elapsed time, not frame time, so it runs out faster
-            // than its own value.
-            if(mDeley > 0f) { mDeley -= mElapsedTime.ElapsedTime; return; }
+            // The delay is reduced by each frame's time, and the countdown starts after it.
+            if(mDeley > 0f) { mDeley -= mElapsedTime.ElapsedTime; mElapsedTime.Reset(); return; }
 
             // The end delegate fires once, then the state is END and later Process calls do
             // nothing.

@@ -60,13 +60,20 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void NewLevelEasesTheTimeScaleOverASecond()
+	public void NewLevelEasesTheTimeScaleOverASecondAndAPushHoldsUntilPopped()
 	{
 		RunTo(3000f);
 		Assert.Equal(1f, Time.timeScale);
 		Frames(30);
 		Assert.InRange(Time.timeScale, 1.05f, 1.15f);
 		Frames(35);
+		Assert.Equal(1.2f, Time.timeScale, 3);
+
+		runner.mSpeedControler.Push(2f);
+		Frames(5);
+		Assert.Equal(2f, Time.timeScale);
+		runner.mSpeedControler.Pop();
+		Frames(1);
 		Assert.Equal(1.2f, Time.timeScale, 3);
 	}
 

@@ -15,6 +15,26 @@ public class SmallPartsTests : GameTest
 	}
 
 	[Fact]
+	public void TimeControlerCountsDownAfterItsDelay()
+	{
+		bool ended = false;
+		TimeControler timer = new TimeControler(null);
+		timer.Begin(1f, null, () => ended = true, 0.5f);
+		for (int i = 0; i < 80; i++)
+		{
+			Engine.Step();
+			timer.Process();
+		}
+		Assert.False(ended);
+		for (int i = 0; i < 15; i++)
+		{
+			Engine.Step();
+			timer.Process();
+		}
+		Assert.True(ended);
+	}
+
+	[Fact]
 	public void Vector3UtilIgnoresDepth()
 	{
 		Vector3 a = new Vector3(1f, 1f, 5f);
