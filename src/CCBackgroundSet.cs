@@ -39,6 +39,7 @@ public class CCBackgroundSet : CCPoolable
 	private Color   colorModulationFrom = Color.white;
 	private Color   colorModulationTo = Color.white;
 	private Color   colorModulationLast = Color.white;
+	private Color   colorModulationUndimmed = Color.white;
 	private float   colorTweenTime;
 	private float   colorTweenDuration;
 	private bool    colorTweening;
@@ -70,9 +71,9 @@ public class CCBackgroundSet : CCPoolable
 
 	public void SetColorModulation( Color newColor, float tweenDuration = 0.0f )
 	{
-		// The tween starts from the last applied colour, so retargeting mid-tween continues
-		// smoothly without a jump.
-		this.colorModulationFrom = this.colorModulationLast;
+		// The tween starts from the last applied colour before its dimming, so retargeting
+		// mid-tween continues smoothly without a jump.
+		this.colorModulationFrom = this.colorModulationUndimmed;
 		this.colorModulationTo = newColor;
 		this.colorTweenTime = Time.time;
 		this.colorTweenDuration = tweenDuration;
@@ -117,6 +118,7 @@ public class CCBackgroundSet : CCPoolable
 		// Each screen step dims by a quarter, with a floor of half brightness. Step 0 gives 1.0,
 		// step 1 gives 0.75, and step 2 or more gives 0.5. Alpha is left alone.
 		float dimming = Mathf.Clamp(1.0f - GameSettings.ScreenStep * 0.25f, 0.5f, 1.0f);
+		this.colorModulationUndimmed = color;
 		color.r *= dimming;
 		color.g *= dimming;
 		color.b *= dimming;

@@ -143,7 +143,7 @@ public class GradientedMesh : MonoBehaviour
 			// Colours blend between rows.
 			Color col = cols[ colIndex ];
 
-			// The row's offset y*ySize is scaled by this percentage.
+			// The row stands at this percentage of the height.
 			float value = colors[ colIndex ].position * 0.01f;
 
 			for ( int x = 0; x < xValues; ++x) 
@@ -153,13 +153,13 @@ public class GradientedMesh : MonoBehaviour
 					dPos[v] = new Vector3( 
 					                      (float)x*xSize - halfSizeX - anchorOffset.x,
 					                      0,
-					                      (float)y*ySize * value - halfSizeY - anchorOffset.y );
+					                      sizeY * value - halfSizeY - anchorOffset.y );
 				}
 				else
 				{
 					dPos[v] = new Vector3( 
 					                      (float)x*xSize - halfSizeX - anchorOffset.x, 
-					                      (float)y*ySize * value - halfSizeY - anchorOffset.y, 
+					                      sizeY * value - halfSizeY - anchorOffset.y, 
 					                      0 );
 				
 				}
@@ -226,5 +226,13 @@ public class GradientedMesh : MonoBehaviour
 			colors.Add( new ColorItem(){ position = 100, color = new Color(1,1,1,1) } );
 		}
 		UpdateMesh();
+	}
+
+	void OnDestroy()
+	{
+		// The mesh and material made in UpdateMesh are neither saved nor unloaded with the scene.
+		DestroyImmediate( mesh );
+		if ( renderer != null )
+			DestroyImmediate( renderer.sharedMaterial );
 	}
 }

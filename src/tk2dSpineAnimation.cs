@@ -208,6 +208,8 @@ public class tk2dSpineAnimation : MonoBehaviour
         // always restarts it.
         if ( this.animationName != newAnimName )
         {
+            // Named first, so the setter only restarts the track and the pose is bound as asked.
+            this._animationName = newAnimName;
             this.animationName = newAnimName;
             if (bindAnimatedPose)
             {

@@ -71,6 +71,8 @@ public class tk2dSpineSkeleton : MonoBehaviour
 	public bool reachedToEndFrame = false;
 
 	public void ClearUserShader() {
+		userShader = UserShader.Blend;
+		appliedUserShader = UserShader.Blend;
 		userMaterial = null;
 	}
 
@@ -165,6 +167,9 @@ public class tk2dSpineSkeleton : MonoBehaviour
 			return;
 		}
 		if (skeleton == null || skeleton.Data != skeletonData) {
+			// Initialize builds only what Clear released, so a replaced asset is released first.
+			if (cachedMeshFilter != null)
+				Clear();
 			Initialize();
 		}
 		
@@ -262,7 +267,8 @@ public class tk2dSpineSkeleton : MonoBehaviour
 
             // Only alpha varies; RGB stays 255. Skeleton alpha 1 and slot alpha 0.5 give 127.
             color.a = (byte)(skeletonA * slot.A);
-			if (color.a > 0) {
+			// The same test as the first pass, so a quad whose alpha rounds to 0 is still emitted.
+			if (skeleton.A * slot.A > 0) {
 				attachment.ComputeVertices(skeleton.X, skeleton.Y, slot.Bone, vertexPositions);
 				
 				// Depth comes from the draw-order index, not from the emitted quad, so hidden
@@ -403,17 +409,18 @@ public class tk2dSpineSkeleton : MonoBehaviour
 			
 			vertices = new Vector3[0];
 			
-			if (skeletonDataAsset != null)
+			if (skeletonDataAsset != null) {
 				skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData());
 				
-			// These are created eagerly; this needs skeletonDataAsset and InitShaders to have been
-			// set up.
-			RequireUserMaterial(2);
-			RequireUserMaterial(4);
-			
-			// A skin named "default" is not set explicitly.
-			if (skeletonDataAsset.initialSkinName.Length > 0 && skeletonDataAsset.initialSkinName != "default")
-				skeleton.SetSkin(skeletonDataAsset.initialSkinName);
+				// These are created eagerly from the asset; this needs InitShaders to have been set
+				// up.
+				RequireUserMaterial(2);
+				RequireUserMaterial(4);
+				
+				// A skin named "default" is not set explicitly.
+				if (skeletonDataAsset.initialSkinName.Length > 0 && skeletonDataAsset.initialSkinName != "default")
+					skeleton.SetSkin(skeletonDataAsset.initialSkinName);
+			}
 
 			// The offset is added on each Initialize that finds no cached MeshFilter, for example
 			// again after Clear.

@@ -87,6 +87,13 @@ public class AnimationTests : GameTest
 		Assert.Equal(12, filter.sharedMesh.GetTriangles(0).Length);
 		Assert.Equal(-55f, filter.sharedMesh.vertices[0].x);
 
+		// A slot all but faded out keeps its quad, so the submesh ranges still match the vertices.
+		tk2dSpineSkeleton skeleton = model.GetComponent<tk2dSpineSkeleton>();
+		skeleton.skeleton.DrawOrder[0].A = 0.001f;
+		Frames(1);
+		Assert.Equal(-55f, filter.sharedMesh.vertices[0].x);
+		skeleton.skeleton.DrawOrder[0].A = 1f;
+
 		model.PlayAnimation("swap");
 		Frames(1);
 		Assert.Equal(45f, filter.sharedMesh.vertices[0].x);
@@ -108,5 +115,10 @@ public class AnimationTests : GameTest
 		}
 		Frames(1);
 		Assert.True(renderer.enabled);
+
+		// A replaced asset is built anew.
+		skeleton.skeletonDataAsset = (tk2dSpineSkeletonDataAsset)Resources.Load("Spine/fx");
+		skeleton.UpdateSkeleton();
+		Assert.Same(skeleton.skeletonDataAsset.GetSkeletonData(), skeleton.skeleton.Data);
 	}
 }

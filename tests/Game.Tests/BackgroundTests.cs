@@ -99,6 +99,8 @@ public class BackgroundTests : GameTest
 	public void TintReachesItsColourOverItsDurationDarkenedByTheScreenStep()
 	{
 		GameSettings.ScreenStep = 1;
+		// The tint starts from white, as a background spawned at this step has it.
+		set.ClearColorModulation();
 		set.SetColorModulation(new Color(1f, 0f, 0.5f, 1f), 1f);
 		Frames(30);
 		Color c = Sprite("candy/hills/hill").color;
@@ -177,6 +179,8 @@ public class BackgroundTests : GameTest
 		Assert.Equal((Color32)new Color(0.3f, 0.4f, 0.5f, 1f), mesh.colors32[3]);
 		Assert.Equal((Color32)new Color(0.15f, 0.25f, 0.5f, 1f), mesh.colors32[5]);
 		Assert.Equal(new Vector3(0f, 0f, 0f), mesh.vertices[0]);
+		// The middle stop stands at 60% of the height.
+		Assert.Equal(384f, mesh.vertices[2].z, 3);
 		Assert.Equal(new Vector3(960f, 0f, 640f), mesh.vertices[5]);
 	}
 
