@@ -134,7 +134,6 @@ public class GradientedMesh : MonoBehaviour
 		float hInv = 1.0f/((float)ySegments);
 
 		float xSize = sizeX/((float)xSegments);
-		float ySize = sizeY/((float)ySegments);
 		
 		for ( int y = 0; y < yValues; ++y) 
 		{
