@@ -310,7 +310,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	public static void Play(string clipName, float volume = 1.0f, float pitch = 1.0f, float delay = 0.0f, float fadeInDuration = 0.0f, float fadeInDelay = 0.0f)
 	{
 		// NOTE: ignore returned handle
-		SingletonMonoBehaviour<CCSound>.Instance._Play(clipName, volume, pitch, delay, fadeInDuration, fadeInDelay);
+		Instance._Play(clipName, volume, pitch, delay, fadeInDuration, fadeInDelay);
 	}
 	
 	/// <summary>
@@ -532,12 +532,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage master volume
 	public static float GetMaterVolume()
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetMasterVolume();
+		return Instance._GetMasterVolume();
 	}
 	
 	public static float SetMasterVolume(float newMasterVolume)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._SetMasterVolume(newMasterVolume);
+		return Instance._SetMasterVolume(newMasterVolume);
 	}
 
 	private float _GetMasterVolume()
@@ -571,12 +571,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage master mute
 	public static bool GetMute()
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetMute();
+		return Instance._GetMute();
 	}
 	
 	public static bool SetMute(bool newMute)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._SetMute(newMute);
+		return Instance._SetMute(newMute);
 	}
 	
 	private bool _GetMute()
@@ -607,12 +607,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage master pitch
 	public float GetMasterPitch()
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetMasterPitch();
+		return Instance._GetMasterPitch();
 	}
 	
 	public float SetMasterPitch(float newMasterPitch)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._SetMasterPitch(newMasterPitch);
+		return Instance._SetMasterPitch(newMasterPitch);
 	}
 	
 	public float _GetMasterPitch()
@@ -644,12 +644,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage group volume
 	public static float GetGroupVolume(string groupName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetGroupVolume(groupName);
+		return Instance._GetGroupVolume(groupName);
 	}
 
 	public static void SetGroupVolume(string groupName, float newVolume)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetGroupVolume(groupName, newVolume);
+		Instance._SetGroupVolume(groupName, newVolume);
 	}
 
 	private float _GetGroupVolume(string groupName)
@@ -680,12 +680,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage group pitch
 	public static float GetGroupPitch(string groupName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetGroupPitch(groupName);
+		return Instance._GetGroupPitch(groupName);
 	}
 	
 	public static void SetGroupPitch(string groupName, float newPitch)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetGroupPitch(groupName, newPitch);
+		Instance._SetGroupPitch(groupName, newPitch);
 	}
 	
 	private float _GetGroupPitch(string groupName)
@@ -715,12 +715,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage group mute
 	public bool GetGroupMute(string groupName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetGroupMute(groupName);
+		return Instance._GetGroupMute(groupName);
 	}
 	
 	public void SetGroupMute(string groupName, bool newMute)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetGroupMute(groupName, newMute);
+		Instance._SetGroupMute(groupName, newMute);
 	}
 	
 	private bool _GetGroupMute(string groupName)
@@ -779,19 +779,19 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 
 	public float GetVolumeGroupVolume(string volumeGroupName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetVolumeGroupVolume(volumeGroupName);
+		return Instance._GetVolumeGroupVolume(volumeGroupName);
 	}
 	public void SetVolumeGroupVolume(string volumeGroupName, float newVolume)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetVolumeGroupVolume(volumeGroupName, newVolume);
+		Instance._SetVolumeGroupVolume(volumeGroupName, newVolume);
 	}
 	public bool GetVolumeGroupMute(string volumeGroupName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetVolumeGroupMute(volumeGroupName);
+		return Instance._GetVolumeGroupMute(volumeGroupName);
 	}
 	public void SetVolumeGroupMute(string volumeGroupName, bool newMute)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetVolumeGroupMute(volumeGroupName, newMute);
+		Instance._SetVolumeGroupMute(volumeGroupName, newMute);
 	}
 	
 	float _GetVolumeGroupVolume(string volumeGroupName)
@@ -842,12 +842,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region do something for all playing sources
 	public void ForEachSourcesInClip(string name, System.Action<CCSoundSource> action)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._ForEachSourcesInClip(name, action);
+		Instance._ForEachSourcesInClip(name, action);
 	}
 	
 	public static void ForEachSourcesInGroup(string groupName, System.Action<CCSoundSource> action)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._ForEachSourcesInGroup(groupName, action);
+		Instance._ForEachSourcesInGroup(groupName, action);
 	}
 
 	private void _ForEachSourcesInClip(string name, System.Action<CCSoundSource> action)
@@ -885,7 +885,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region active source information
 	public static CCSoundSource GetBGMSource()
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._GetBGMSource();
+		return Instance._GetBGMSource();
 	}
 	
 	private CCSoundSource _GetBGMSource()
@@ -908,7 +908,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	
 	public static bool IsPlaying(string name)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._IsPlaying(name);
+		return Instance._IsPlaying(name);
 	}
 
 	private bool _IsPlaying(string name)
@@ -933,7 +933,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region stop sound
 	public static void StopAll(float fadeOutDuration = 0.0f, float fadeOutDelay = 0.0f)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._StopAll(fadeOutDuration, fadeOutDelay);
+		Instance._StopAll(fadeOutDuration, fadeOutDelay);
 	}
 	
 	private void _StopAll(float fadeOutDuration, float fadeOutDelay)
@@ -951,7 +951,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	
 	public static void Stop(string name, float fadeOutDuration = 0.0f, float fadeOutDelay = 0.0f)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._Stop(name, fadeOutDuration, fadeOutDelay);
+		Instance._Stop(name, fadeOutDuration, fadeOutDelay);
 	}
 
 	private void _Stop(string name, float fadeOutDuration, float fadeOutDelay)
@@ -971,7 +971,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 
 	public static void StopInGroup(string groupName, float fadeOutDuration = 0.0f, float fadeOutDelay = 0.0f)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._StopInGroup(groupName, fadeOutDuration, fadeOutDelay);
+		Instance._StopInGroup(groupName, fadeOutDuration, fadeOutDelay);
 	}
 	
 	private void _StopInGroup(string groupName, float fadeOutDuration, float fadeOutDelay)
@@ -996,7 +996,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 
 	public static void StopLoopeds(float fadeOutDuration = 0.0f, float fadeOutDelay = 0.0f)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._StopLoopeds(fadeOutDuration, fadeOutDelay);
+		Instance._StopLoopeds(fadeOutDuration, fadeOutDelay);
 	}
 	
 	private void _StopLoopeds(float fadeOutDuration, float fadeOutDelay)
@@ -1017,7 +1017,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage sound group
 	public static bool IsGroupDisabled(string groupName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._IsGroupDisabled(groupName);
+		return Instance._IsGroupDisabled(groupName);
 	}
 
 	private bool _IsGroupDisabled(string groupName)
@@ -1040,7 +1040,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	
 	public static void SetGroupDisabled(string groupName, bool disabled)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetGroupDisabled(groupName, disabled);
+		Instance._SetGroupDisabled(groupName, disabled);
 	}
 
 	private void _SetGroupDisabled(string groupName, bool disabled)
@@ -1063,7 +1063,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	#region manage low-pass-filter
 	public static void OffLowPassFilters()
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._OffLowPassFilters();
+		Instance._OffLowPassFilters();
 	}
 	
 	void _OffLowPassFilters()
@@ -1081,7 +1081,7 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 	
 	public static bool SetLowPassFilter(string name, bool on)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance._SetLowPassFilter(name, on);
+		return Instance._SetLowPassFilter(name, on);
 	}
 	
 	bool _SetLowPassFilter(string name, bool on)
@@ -1112,12 +1112,12 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 
 	public static void SetSmoothVolume(string name, float targetVolume, float duration, float delay = 0.0f)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._SetSmoothVolume(name, targetVolume, duration, delay);
+		Instance._SetSmoothVolume(name, targetVolume, duration, delay);
 	}
 	
 	public static void ClearSmoothVolume(string name)
 	{
-		SingletonMonoBehaviour<CCSound>.Instance._ClearSmoothVolume(name);
+		Instance._ClearSmoothVolume(name);
 	}
 
 	private void _SetSmoothVolume(string name, float targetVolume, float duration, float delay)

@@ -154,7 +154,7 @@ public class CCSoundSource
 
 	public void UpdateVolume()
 	{
-		CCSound sound = SingletonMonoBehaviour<CCSound>.Instance;
+		CCSound sound = CCSound.Instance;
 
 		float v = sound.masterMute ? 0.0f : sound.masterVolume;
 		if (group != null)
@@ -168,7 +168,7 @@ public class CCSoundSource
 
 	public void UpdatePitch()
 	{
-		CCSound sound = SingletonMonoBehaviour<CCSound>.Instance;
+		CCSound sound = CCSound.Instance;
 
 		float p = sound.masterPitch;
 		if (group != null)

@@ -9,12 +9,12 @@ public class SoundTests : GameTest
 	{
 		new GameObject("GameSystem").AddComponent<GameSystem>();
 		Frames(1);
-		return SingletonMonoBehaviour<CCSound>.Instance;
+		return CCSound.Instance;
 	}
 
 	static CCSoundSource Source(string clipName)
 	{
-		return SingletonMonoBehaviour<CCSound>.Instance.sources.Find(s => s.clip != null && s.clip.name == clipName);
+		return CCSound.Instance.sources.Find(s => s.clip != null && s.clip.name == clipName);
 	}
 
 	int Starts(string clipName)
