@@ -483,48 +483,48 @@ public class CCSound : SingletonMonoBehaviour<CCSound>
 				return null;
 		}
 		
-		CCSoundSource oldestSource = null;
-		// Picks the first free slot, not the oldest one despite the variable name.
+		CCSoundSource freeSource = null;
+		// Picks the first free slot.
 		for (int iSource=0, sourceN=sources.Count; iSource<sourceN; ++iSource)
 		{
 			var source = sources[iSource];
 			if (source.clip == null)
 			{
-				oldestSource = source;
+				freeSource = source;
 				break;
 			}
 		}
 		
 		// NOTE: if cannot find out any slots, try allocate new source
-		if ((oldestSource == null) && (clip.maxPolies <= 0))
+		if ((freeSource == null) && (clip.maxPolies <= 0))
 		{
 			Debug.LogWarning(string.Format("warning: allocate new sound source slot for '{0}'", clip.name));
 			
-			oldestSource = new CCSoundSource();
+			freeSource = new CCSoundSource();
 			
-			oldestSource.gameObject = Instantiate(soundSourceTemplate) as GameObject;
-			oldestSource.audioSource = oldestSource.gameObject.GetComponent<AudioSource>();
+			freeSource.gameObject = Instantiate(soundSourceTemplate) as GameObject;
+			freeSource.audioSource = freeSource.gameObject.GetComponent<AudioSource>();
 			
-			DontDestroyOnLoad(oldestSource.gameObject);
+			DontDestroyOnLoad(freeSource.gameObject);
 			
-			sources.Add(oldestSource);
+			sources.Add(freeSource);
 		}
 		
 		// NOTE: initialize a source for playing
-		if (oldestSource != null)
+		if (freeSource != null)
 		{
-			oldestSource.allocatedTime = Time.time;
+			freeSource.allocatedTime = Time.time;
 			// Reset to -1 here; _Play assigns the real handle right after.
-			oldestSource.handle = -1;	// NOTE: no handle
-			oldestSource.group = GetGroup(clip.group.name);
-			oldestSource.clip = clip;
-			oldestSource.volume = 1.0f;
-			oldestSource.volumeGroup = GetVolumeGroup(clip.volumeGroupName);
-			oldestSource.pitch = 1.0f;
-			oldestSource.gameObject.name = clip.name;
+			freeSource.handle = -1;	// NOTE: no handle
+			freeSource.group = GetGroup(clip.group.name);
+			freeSource.clip = clip;
+			freeSource.volume = 1.0f;
+			freeSource.volumeGroup = GetVolumeGroup(clip.volumeGroupName);
+			freeSource.pitch = 1.0f;
+			freeSource.gameObject.name = clip.name;
 		}
 		
-		return oldestSource;
+		return freeSource;
 	}
 	#endregion
 
