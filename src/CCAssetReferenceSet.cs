@@ -28,8 +28,7 @@ public class CCAssetReferenceSet : MonoBehaviour
 	}
 	
 	public static Object GetAsset(string assetName) {
-		Object asset = TryGetAsset(assetName);
-		return asset;
+		return TryGetAsset(assetName);
 	}
 
 	/// <summary>

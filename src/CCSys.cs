@@ -188,8 +188,7 @@ public static class CCSys
 	public static T Spawn<T>( string prefabName, Vector3 position, Quaternion rotation, Action<GameObject> privateUnspawnFunc ) where T : Component
 	{
 	    GameObject gameObject = Spawn( prefabName, position, rotation, privateUnspawnFunc );
-	    T component = gameObject != null ? gameObject.GetComponent<T>() : null;
-	    return component;
+	    return gameObject != null ? gameObject.GetComponent<T>() : null;
 	}
 	
 	/// <summary>

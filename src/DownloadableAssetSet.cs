@@ -63,8 +63,7 @@ public class DownloadableAssetSet : ScriptableObject
 
 	public T Get<T>(string path) where T : UnityEngine.Object
 	{
-		UnityEngine.Object obj = Get(path);
-		return obj as T;
+		return Get(path) as T;
 	}
     
 }
