@@ -558,11 +558,11 @@ public static class DownloadableAssets
     {
         string md5 = string.Empty;
         
-        string url = Path.Combine(AppStoragePath, GetEncryptedLocalFilename(name));
+        string filename = Path.Combine(AppStoragePath, GetEncryptedLocalFilename(name));
         
         try
         {
-            FileStream fs = new FileStream(url, FileMode.Open);
+            FileStream fs = new FileStream(filename, FileMode.Open);
             md5 = AHMD5Tools.GetMD5(fs);
             fs.Close();
         }
