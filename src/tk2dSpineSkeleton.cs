@@ -181,12 +181,12 @@ public class tk2dSpineSkeleton : MonoBehaviour
 
 		ApplyUserShader();
 		
-		int vertexCount = 0;
-		int meshCount = 0;
+		int quadCount = 0;
+		int submeshQuadCount = 0;
 		Material lastMaterial = null;
 		submeshMaterials.Clear();
 		Slot[] drawOrder = skeleton.DrawOrder;
-		// This pass counts visible quads (vertexCount counts quads here) and starts a new submesh
+		// This pass counts visible quads and starts a new submesh
 		// at each material change. A,A,B gives submeshes of 2 and 1 quads.
 		for (int i = 0, n = drawOrder.Length; i < n; i++) {
 			var slot = drawOrder[i];
@@ -199,19 +199,19 @@ public class tk2dSpineSkeleton : MonoBehaviour
 			if (alpha > 0) {
                 Material material = userMaterial != null ? userMaterial : attachment.Material;
 				if (lastMaterial != material && lastMaterial != null) {
-					AddSubMesh(lastMaterial, vertexCount, meshCount, false);
-					meshCount = 0;
+					AddSubMesh(lastMaterial, quadCount, submeshQuadCount, false);
+					submeshQuadCount = 0;
 				}
 				lastMaterial = material;
-				meshCount++;
-				vertexCount++;
+				submeshQuadCount++;
+				quadCount++;
 			}
 		}
 		// Always called, even with nothing visible, so the final submesh is trimmed. lastMaterial
 		// can be null then.
-		AddSubMesh(lastMaterial, vertexCount, meshCount, true);
+		AddSubMesh(lastMaterial, quadCount, submeshQuadCount, true);
 
-		if (vertexCount == 0) {
+		if (quadCount == 0) {
 			cachedRenderer.enabled = false;
 			return;
 		} 
@@ -228,7 +228,7 @@ public class tk2dSpineSkeleton : MonoBehaviour
 		cachedMeshFilter.sharedMesh = mesh;
 		const float zOffset = 0.001f;
 		Vector3[] vertices = this.vertices;
-		int numVertices = vertexCount * 4;
+		int numVertices = quadCount * 4;
 		bool newTriangles = numVertices > vertices.Length;
 		if (newTriangles) {
 			this.vertices = vertices = new Vector3[numVertices];
@@ -252,9 +252,9 @@ public class tk2dSpineSkeleton : MonoBehaviour
 		Color32[] colors = this.colors;
 		int index = 0;
 		Color32 color;
-		color.r = (byte)255;
-		color.g = (byte)255;
-		color.b = (byte)255;
+		color.r = 255;
+		color.g = 255;
+		color.b = 255;
 
 		float skeletonA = skeleton.A * 255;
 		float skeletonR = skeleton.R;
@@ -312,7 +312,7 @@ public class tk2dSpineSkeleton : MonoBehaviour
 		int indexCount = submeshQuadCount * 6;
 		// The submesh starts after the earlier quads: endQuadCount 5 and submeshQuadCount 2 give
 		// first vertex 12.
-		int vertexCount = (endQuadCount - submeshQuadCount) * 4;
+		int firstVertex = (endQuadCount - submeshQuadCount) * 4;
 		if (submeshes.Count <= submeshIndex) submeshes.Add(new SubMesh());
 		SubMesh submesh = submeshes[submeshIndex];
 
@@ -325,10 +325,10 @@ public class tk2dSpineSkeleton : MonoBehaviour
 		}
 
 		// Update array if it was lengthened or new quads were added.
-		if (submesh.firstVertex != vertexCount || submesh.indexCount < indexCount) {
+		if (submesh.firstVertex != firstVertex || submesh.indexCount < indexCount) {
 			submesh.indexCount = indexCount;
-			submesh.firstVertex = vertexCount;
-			int i = 0, v = vertexCount;
+			submesh.firstVertex = firstVertex;
+			int i = 0, v = firstVertex;
 			while (i < indexCount) {
 				// Each quad becomes triangles (v, v+2, v+1) and (v+2, v+3, v+1).
 				indexes[i + 0] = v;
@@ -375,8 +375,7 @@ public class tk2dSpineSkeleton : MonoBehaviour
 
 		if (userMaterials != null) {
 			for (int i = 0, n = userMaterials.Length; i < n; ++i) {
-				Material m = userMaterials[i];
-				DestroyImmediate(m);
+				DestroyImmediate(userMaterials[i]);
 			}
 			userMaterials = null;
 			userMaterial = null;
