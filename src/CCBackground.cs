@@ -185,7 +185,7 @@ public class CCBackground : MonoBehaviour
 	{
 		// Scale for normal scrolling. Any factor of zero stops every layer that is not under the
 		// override.
-		float values = deltaTime * dataSpeed * this.userSpeed * CCBackgroundSet.speed * CCBackgroundSet.speedMultiplier;
+		float scaledDeltaTime = deltaTime * dataSpeed * this.userSpeed * CCBackgroundSet.speed * CCBackgroundSet.speedMultiplier;
 
 		for(int layerIndex = 0, layerCount = this.layers.Count; layerIndex < layerCount; ++layerIndex)
 		{
@@ -207,7 +207,7 @@ public class CCBackground : MonoBehaviour
 				}
 			} else {
 				// normal
-				layer.x -= moveStep * values;
+				layer.x -= moveStep * scaledDeltaTime;
 			}
 
 			// 리핏을 하지 않으면 지나갔을때 다시 돌아가는 가상 처리

@@ -274,10 +274,10 @@ public class tk2dSpineAnimation : MonoBehaviour
             int frames				= (int) (this.timeAccum * frameRate);
             if (frames > 0)
             {
-                float deltaTime2	= frames * frameTime;
+                float framesTime	= frames * frameTime;
 
-                UpdateAnimation(deltaTime2);
-                this.timeAccum		-= deltaTime2;
+                UpdateAnimation(framesTime);
+                this.timeAccum		-= framesTime;
             }
 
             // The mesh is rebuilt even when no whole frame has elapsed.
