@@ -99,8 +99,8 @@ public class CandymonBookSlot : MonoBehaviour
     {
         // Distance between camera and slot decides recycling; outside the band the slot jumps by
         // one full cycle of twelve rows.
-        float localPositionY = mDraggableCamera.transform.localPosition.y - mTransform.localPosition.y;
-        if (localPositionY > 48485f)
+        float cameraOffsetY = mDraggableCamera.transform.localPosition.y - mTransform.localPosition.y;
+        if (cameraOffsetY > 48485f)
         {
             // A step of 12 means twelve slot objects share the list, each covering every twelfth
             // entry.
@@ -117,7 +117,7 @@ public class CandymonBookSlot : MonoBehaviour
                 mTransform.localPosition = mTransform.localPosition + new Vector3(0f, 582.09686f, 0f);
             }
         }
-        else if (localPositionY < 47847f)
+        else if (cameraOffsetY < 47847f)
         {
             mIndex = mIndex + 12;
             if (mIndex >= mDatas.Count)
@@ -211,32 +211,32 @@ public class CandymonBookSlot : MonoBehaviour
     {
         mDatas.Clear();
         Dictionary<int, SysTable.PARTNER> allSyspartner = SysTable.Datas<SysTable.PARTNER>();
-        List<AHCandymonInfo> myAccountSid = Account.Instance.MyPartners();
-        List<SysTable.PARTNER> y = new List<SysTable.PARTNER>();
-        List<SysTable.PARTNER> n = new List<SysTable.PARTNER>();
+        List<AHCandymonInfo> myPartners = Account.Instance.MyPartners();
+        List<SysTable.PARTNER> owned = new List<SysTable.PARTNER>();
+        List<SysTable.PARTNER> notOwned = new List<SysTable.PARTNER>();
         // An owned record whose Sid has no catalogue entry is silently skipped; duplicate owned
         // Sids would add the entry twice.
-        for (int i = 0; i < myAccountSid.Count; i++)
+        for (int i = 0; i < myPartners.Count; i++)
         {
-            AHCandymonInfo info = myAccountSid[i];
+            AHCandymonInfo info = myPartners[i];
             foreach (KeyValuePair<int, SysTable.PARTNER> data in allSyspartner)
             {
                 if (info.Sid == data.Value.ID)
                 {
-                    y.Add(data.Value);
+                    owned.Add(data.Value);
                 }
             }
         }
 
-        y.Sort(SortByClass);
+        owned.Sort(SortByClass);
 
         // Second pass collects catalogue entries with no matching owned record.
         foreach (KeyValuePair<int, SysTable.PARTNER> data in allSyspartner)
         {
             bool isHaveMe = false;
-            for (int i = 0; i < myAccountSid.Count; i++)
+            for (int i = 0; i < myPartners.Count; i++)
             {
-                AHCandymonInfo info = myAccountSid[i];
+                AHCandymonInfo info = myPartners[i];
                 if (info.Sid == data.Value.ID)
                 {
                     isHaveMe = true;
@@ -244,19 +244,19 @@ public class CandymonBookSlot : MonoBehaviour
             }
             if (!isHaveMe)
             {
-                n.Add(data.Value);
+                notOwned.Add(data.Value);
             }
         }
 
-        n.Sort(SortByClass);
+        notOwned.Sort(SortByClass);
 
-        for (int i = 0; i < y.Count; i++)
+        for (int i = 0; i < owned.Count; i++)
         {
-            mDatas.Add(y[i]);
+            mDatas.Add(owned[i]);
         }
-        for (int i = 0; i < n.Count; i++)
+        for (int i = 0; i < notOwned.Count; i++)
         {
-            mDatas.Add(n[i]);
+            mDatas.Add(notOwned[i]);
         }
     }
 
@@ -279,16 +279,16 @@ public class CandymonBookSlot : MonoBehaviour
                 mNew.SetActive(true);
             }
         }
-        List<AHCandymonInfo> info = Account.Instance.MyPartners();
+        List<AHCandymonInfo> myPartners = Account.Instance.MyPartners();
 
         // Start locked and unlock only if an owned record matches this entry.
         mBlackBg.SetActive(true);
         mLockIcon.SetActive(true);
 
-        for (int i = 0; i < info.Count; i++)
+        for (int i = 0; i < myPartners.Count; i++)
         {
-            AHCandymonInfo a = info[i];
-            if (a.Sid == mData.ID)
+            AHCandymonInfo info = myPartners[i];
+            if (info.Sid == mData.ID)
             {
                 mBlackBg.SetActive(false);
                 mLockIcon.SetActive(false);
