@@ -52,9 +52,7 @@ public class CandymonPickWindow : MonoBehaviour
         gameObject.SetActive(true);
         mEndTweener.Reset();
 
-        string path = string.Empty;
-
-        path = "UI/Candymon_A";
+        string path = "UI/Candymon_A";
 
         mIcon = Instantiate(Resources.Load(path)) as GameObject;
         mIcon.transform.parent = transform;
