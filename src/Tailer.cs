@@ -245,7 +245,7 @@ public class Tailer : Animatable {
         // then unspawn.
         if (!Added) {
             SetBubble();
-            mReturnOutMoveControler.Begin(Transform, Transform.position + new Vector3(0f, 500f, 0f), 4f, (TargetMoveControler.EventDelegate)ReturnOutEnd);
+            mReturnOutMoveControler.Begin(Transform, Transform.position + new Vector3(0f, 500f, 0f), 4f, ReturnOutEnd);
         }
         else {
             IsReturned = true;
@@ -319,7 +319,7 @@ public class Tailer : Animatable {
         LevelViewer.Self.MakeUnmanaged(gameObject);
         Vector3 position = Character.Self.Transform.position;
         Vector3 target = position + offset;
-        mReturnMoveControler.Begin(Transform, target, 0.8f, (TargetMoveControler.EventDelegate)ReturnEnd);
+        mReturnMoveControler.Begin(Transform, target, 0.8f, ReturnEnd);
         ClearBubble(true);
     }
 
