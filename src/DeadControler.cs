@@ -143,7 +143,7 @@ public class DeadControler
     public void Scroll()
     {
         // Scrolls left at 320 per second, with the candymon trailing 80 units behind.
-        mStartPosition.x -= Time.deltaTime * 320f;
+        mStartPosition.x -= Time.deltaTime * LevelViewer.FullSpeed;
         mCharacter.transform.localPosition = mStartPosition;
 
         Vector3 start_p = mStartPosition;
@@ -171,7 +171,7 @@ public class DeadControler
             yield return null;
             t += Time.deltaTime;
 
-            LevelViewer.Self.Speed = 320f - t * 320f;
+            LevelViewer.Self.Speed = LevelViewer.FullSpeed - t * LevelViewer.FullSpeed;
             CCBackgroundSet.speed = 1f - t;
 
             if (t >= 1f)

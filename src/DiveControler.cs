@@ -103,7 +103,7 @@ public class DiveControler
         if (bUp)
         {
             amount = Helper.HigherPowersInv(mElapsedTime, 3f, 0f, 284f);
-            position.y = Mathf.Min(mBeginPos + amount, 380f);
+            position.y = Mathf.Min(mBeginPos + amount, GroundManager.WaterY);
         }
         else
         {

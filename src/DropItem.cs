@@ -101,7 +101,7 @@ public class DropItem : MonoBehaviour
         }
         else
         {
-            mGroundY = -1000f;
+            mGroundY = GroundManager.NoGround;
         }
     }
 

@@ -50,7 +50,7 @@ public class HurdleUpgrader : MonoBehaviour
 						DropItem dropItem = obj.GetComponent<DropItem>();
 						dropItem.mDirection = UnityEngine.Random.Range (-0.5f, 0.2f);
 						dropItem.mJumpPowor = UnityEngine.Random.Range (5.3f, 5.4f);
-						dropItem.mLimitY = 96f;
+						dropItem.mLimitY = GroundManager.GroundY;
 						dropItem.Drop (false);					
 					}
 				} else {
@@ -62,7 +62,7 @@ public class HurdleUpgrader : MonoBehaviour
 						DropItem dropItem = obj.GetComponent<DropItem>();
 						dropItem.mDirection = UnityEngine.Random.Range (-0.5f, 0.2f);
 						dropItem.mJumpPowor = UnityEngine.Random.Range (5.3f, 5.4f);
-						dropItem.mLimitY = 96f;
+						dropItem.mLimitY = GroundManager.GroundY;
 						dropItem.Drop (false);					
 					}
 				}
