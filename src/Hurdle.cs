@@ -303,7 +303,7 @@ public class Hurdle : Animatable
 	}
 
 	public void SetScore(){
-		InGameManager.Self.Score += (int)mData.PointBroken;
+		InGameManager.Self.Score += mData.PointBroken;
 	}
 	
 	protected override void Update ()
@@ -635,14 +635,14 @@ public class Hurdle : Animatable
 	
 	public void	ChangeToCandyShape ( ){
 				
-		string coinShape = mData.HurdleChangeCandy;
-		CCShape coin = CCShapeSet.TryGet (coinShape);
+		string candyShape = mData.HurdleChangeCandy;
+		CCShape candy = CCShapeSet.TryGet (candyShape);
 		
-		if (coin != null) {
+		if (candy != null) {
 			
             Vector3 p = gameObject.transform.position;
 			
-			ShapeSpawner.SpawnShape (coin, p.x, p.y, resource.imageSizeX, ShapeSpawner.Pattern.BottomToTop);
+			ShapeSpawner.SpawnShape (candy, p.x, p.y, resource.imageSizeX, ShapeSpawner.Pattern.BottomToTop);
 			ChangeToCoinShapeFX (resource.imageSizeX, p);
 			CCSys.Unspawn (gameObject);
 		}

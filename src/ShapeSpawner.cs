@@ -59,7 +59,7 @@ public class ShapeSpawner : MonoBehaviour {
         // sizeX 3 shift x by (5-3)*0.5*32 = 32.
         if (maxSizeX > 0)
         {
-            x += ((float)maxSizeX - (float)shape.sizeX) * 0.5f * 32f;
+            x += ((float)maxSizeX - shape.sizeX) * 0.5f * 32f;
         }
 
         // Every call is forced to OneCue here, so the delayed pattern branches below are never

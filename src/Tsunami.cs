@@ -37,9 +37,9 @@ public class Tsunami : MonoBehaviour {
         }
 
         // At most one hurdle per frame is reported by Hit.
-        Hurdle hp = HurdleManager.Self.Hit(mPosition + CenterOffset, Size);
-        if (hp != null) {
-            hp.Tsunami();
+        Hurdle hurdle = HurdleManager.Self.Hit(mPosition + CenterOffset, Size);
+        if (hurdle != null) {
+            hurdle.Tsunami();
         }
     }
 }

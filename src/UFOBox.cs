@@ -15,9 +15,9 @@ public class UFOBox : MonoBehaviour {
     }
 
     void Update() {
-        Hurdle hp = HurdleManager.Self.Hit(transform.position + CenterOffset, Size);
-        if (hp != null) {
-            hp.UFO(mTargetTransform);
+        Hurdle hurdle = HurdleManager.Self.Hit(transform.position + CenterOffset, Size);
+        if (hurdle != null) {
+            hurdle.UFO(mTargetTransform);
         }
     }
 
