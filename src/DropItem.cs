@@ -120,14 +120,14 @@ public class DropItem : MonoBehaviour
 
         mPosition.y += amount * 2.5f;
 
-        bool bNoUp = true;
+        bool canBounce = true;
 
         // A limit above the ground acts as the floor and stops any bouncing, so the item settles
         // on its first touch.
         if (mLimitY > mGroundY)
         {
             mGroundY = mLimitY;
-            bNoUp = false;
+            canBounce = false;
         }
 
         // Landing is checked only while falling, so items launched from below the ground can still
@@ -137,7 +137,7 @@ public class DropItem : MonoBehaviour
             mPosition.y = mGroundY;
             mJumpPowor -= (mJumpPowor / 2);
 
-            if ((mJumpPowor > 1f) && mUseBounce && bNoUp)
+            if ((mJumpPowor > 1f) && mUseBounce && canBounce)
             {
                 mElapsedTime.Reset();
             }
