@@ -13,7 +13,6 @@ public class DoubleCoinTailer : Tailer {
 
     private Timer mElapsedTime = new Timer();
 
-    public DoubleCoinTailer() { }
     protected override void Awake() {
         base.Awake();
         mSkillMoveControler = new TargetMoveControler();

@@ -18,9 +18,6 @@ public class TargetMoveControler {
     private object mParam;
     private EventDelegate EndDelegate;
 
-    public TargetMoveControler() {
-    }
-
     public bool IsIng {
         get { return mState == State.ING; }
     }

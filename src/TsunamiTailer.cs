@@ -14,7 +14,6 @@ public class TsunamiTailer : Tailer {
 
     private Timer mElapsedTime = new Timer();
 
-    public TsunamiTailer() { }
     protected override void Awake() {
         base.Awake();
         mSkillMoveControler = new TargetMoveControler();

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 //*************************************************************
@@ -14,9 +13,6 @@ public class WoodchipTailer : Tailer {
     private float mStartViewPosition;
     private GameObject mFX;
     private List<Woodchip> mWoodchips = new List<Woodchip>();
-
-    public WoodchipTailer() {
-    }
 
     protected override void Awake() {
         base.Awake();
