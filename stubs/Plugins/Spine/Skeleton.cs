@@ -109,7 +109,6 @@ namespace Spine
 			return null;
 		}
 
-		/// <returns>null if there is no slot of that name.</returns>
 		/// <summary>
 		/// Switches to the named skin and shows its attachments for the slots' setup attachments.
 		/// An unknown name is reported and leaves the skin as it was.
